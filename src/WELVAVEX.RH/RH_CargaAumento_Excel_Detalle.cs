@@ -202,7 +202,7 @@ namespace WELVAVEX.RH
         }
         private void Record_LoadDetalle()
         {
-            this.ColsDetalle = new TRegCargaIngDedExceldetalle();
+            this.ColsDetalle = new TRegCargaAumentoExcelDetalle();
             this.ColsDetalle = Record_ColDetalle(this._Data.Tables[0].Rows[0]);
         }
         private TRegCargaAumentoExcelDetalle Record_ColDetalle(DataRow pItem)

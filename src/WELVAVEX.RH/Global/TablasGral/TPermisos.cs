@@ -5,6 +5,7 @@ namespace WELVAVEX.RH
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Data;
 
     public class TPermisos : TManagerTable
     {

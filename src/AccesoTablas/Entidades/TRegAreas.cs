@@ -1,0 +1,6 @@
+namespace WELVAVEX.AccesoTablas
+{
+    public class TRegAreas
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace WELVAVEX.AccesoTablas
+{
+    public class TRegPermisos
+    {
+        public string Tipo { get; set; }
+        public DateTime Desde { get; set; }
+        public DateTime Hasta { get; set; }
+        public decimal DiasAAplicar { get; set; }
+        public decimal DiasSaldo { get; set; }
+        public string Motivo { get; set; }
+        public string Estado { get; set; }
+        public int idDetalleAP { get; set; }
+        public DateTime Info_Desde { get; set; }
+        public DateTime Info_Hasta { get; set; }
+        public string Usuario_Modifica { get; set; }
+        public int Empresa { get; set; }
+        public int Empleado { get; set; }
+        public int Numero { get; set; }
+        public DateTime Usuario_Fecha_Actualiza { get; set; }
+        public string MsgError { get; set; }
+        public string Version { get; set; }
+        public string NomCompleto { get; set; }
+    }
+}
