@@ -359,7 +359,7 @@ namespace WELVAVEX.RH
                 }
 
                 query.Where(new TField("C", "Estado"), OperadoresFiltros.Diferente, new TValue("N"));
-                query.Where(new TField("", "convert(varchar(8), A.Fecha, 112)"), OperadoresFiltros.Igual, new TValue(pParam.Fecha.ToString("yyyyMMdd")));
+                query.Where(new TField("", "DATE_FORMAT(A.Fecha, '%Y%m%d')"), OperadoresFiltros.Igual, new TValue(pParam.Fecha.ToString("yyyyMMdd")));
 
 
                 if (query.Open())

@@ -286,7 +286,7 @@ namespace WELVAVEX.RH
 
                 _SelectTodo.From(new TFrom("RH_AccionPeriodicoDetalle", "A", true));
                 _SelectTodo.Where(new TField("A", "Empresa"), OperadoresFiltros.eq, new TValue(pEmpresa));
-                _SelectTodo.Where(new TField("A", "Empleado"), OperadoresFiltros.gt, null);
+                _SelectTodo.Where(new TField("A", "Empleado"), OperadoresFiltros.gt, new TValue(0));
                 _SelectTodo.Where(new TField("A", "Numero"), OperadoresFiltros.eq, new TValue(pNumero));
                 _SelectTodo.Where(new TField("A", "Estado"), OperadoresFiltros.ne, new TValue(pEstado));
                 if (_SelectTodo.Open())

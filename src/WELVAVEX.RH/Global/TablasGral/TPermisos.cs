@@ -183,7 +183,7 @@ namespace WELVAVEX.RH
                 }
                 bool resultado = true;
                 TDelete Query = new TDelete(_Transaccion.Conexion);
-                Query.Table = "RH_Incapacidad";
+                Query.Table = "RH_Permisos";
                 Query.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Empresa));
                 Query.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Empleado));
                 Query.Where(new TField("Estado"), OperadoresFiltros.Igual, new TValue("A"));
@@ -291,8 +291,8 @@ namespace WELVAVEX.RH
 
                 if (pParam.Fecha > DateTime.Parse("1900/01/01"))
                 {
-                    Query.Where(new TValue(pParam.Fecha), OperadoresFiltros.MenorIgual, new TField("A", "Desde"));
-                    Query.Where(new TValue(pParam.Fecha), OperadoresFiltros.MayorIgual, new TField("A", "Hasta"));
+                    Query.Where(new TValue(pParam.Fecha), OperadoresFiltros.MayorIgual, new TField("A", "Desde"));
+                    Query.Where(new TValue(pParam.Fecha), OperadoresFiltros.MenorIgual, new TField("A", "Hasta"));
                 }
 
                 if (Query.Open())
@@ -374,8 +374,8 @@ namespace WELVAVEX.RH
 
                 if (pParam.Fecha > DateTime.Parse("1900/01/01"))
                 {
-                    Query.Where(new TValue(pParam.Fecha), OperadoresFiltros.MenorIgual, new TField("A", "Desde"));
-                    Query.Where(new TValue(pParam.Fecha), OperadoresFiltros.MayorIgual, new TField("A", "Hasta"));
+                    Query.Where(new TValue(pParam.Fecha), OperadoresFiltros.MayorIgual, new TField("A", "Desde"));
+                    Query.Where(new TValue(pParam.Fecha), OperadoresFiltros.MenorIgual, new TField("A", "Hasta"));
                 }
 
                 Query.OrdenBy(new TField("NomCompleto"), TipoOrden.Asc);
@@ -462,8 +462,8 @@ namespace WELVAVEX.RH
 
                 if (pParam.Fecha > DateTime.Parse("1900/01/01"))
                 {
-                    queryPermisos.Where(new TValue(pParam.Fecha), OperadoresFiltros.MenorIgual, new TField("A", "Desde"));
-                    queryPermisos.Where(new TValue(pParam.Fecha), OperadoresFiltros.MayorIgual, new TField("A", "Hasta"));
+                    queryPermisos.Where(new TValue(pParam.Fecha), OperadoresFiltros.MayorIgual, new TField("A", "Desde"));
+                    queryPermisos.Where(new TValue(pParam.Fecha), OperadoresFiltros.MenorIgual, new TField("A", "Hasta"));
                 }
 
                 queryAccionPeriodico.Selected(new TField("A", "Empleado"));
@@ -506,8 +506,8 @@ namespace WELVAVEX.RH
 
                 if (pParam.Fecha > DateTime.Parse("1900/01/01"))
                 {
-                    queryAccionPeriodico.Where(new TValue(pParam.Fecha), OperadoresFiltros.MenorIgual, new TField("A", "Desde"));
-                    queryAccionPeriodico.Where(new TValue(pParam.Fecha), OperadoresFiltros.MayorIgual, new TField("A", "Hasta"));
+                    queryAccionPeriodico.Where(new TValue(pParam.Fecha), OperadoresFiltros.MayorIgual, new TField("A", "Desde"));
+                    queryAccionPeriodico.Where(new TValue(pParam.Fecha), OperadoresFiltros.MenorIgual, new TField("A", "Hasta"));
                 }
 
                 queryAccionPeriodico.OrdenBy(new TField("", "NomCompleto"), TipoOrden.Asc);

@@ -367,16 +367,16 @@ namespace WELVAVEX.RH
                 qAccionPersonal.Selected(new TField("A", "Fecha"));
                 qAccionPersonal.Selected(new TField("A", "Comentario"));
                 qAccionPersonal.Selected(new TField("A", "Estado"));
-                qAccionPersonal.Selected(new TValue("19000101"));
-                qAccionPersonal.Selected(new TValue("19000101"));
+                qAccionPersonal.Selected(new TValue(new DateTime(1900, 1, 1)));
+                qAccionPersonal.Selected(new TValue(new DateTime(1900, 1, 1)));
                 qAccionPersonal.Selected(new TValue(0));
                 qAccionPersonal.Selected(new TValue(0));
                 qAccionPersonal.Selected(new TValue(""));
                 qAccionPersonal.Selected(new TValue(0));
                 qAccionPersonal.Selected(new TValue(""));
                 qAccionPersonal.Selected(new TValue(0));
-                qAccionPersonal.Selected(new TValue("19000101"));
-                qAccionPersonal.Selected(new TValue("19000101"));
+                qAccionPersonal.Selected(new TValue(new DateTime(1900, 1, 1)));
+                qAccionPersonal.Selected(new TValue(new DateTime(1900, 1, 1)));
                 qAccionPersonal.From(new TFrom("RH_AccionPersonal", "A"));
                 qAccionPersonal.Where(new TField("A", "Empresa"), 0, new TValue(Empresa));
                 qAccionPersonal.Where(new TField("A", "Empleado"), OperadoresFiltros.IsNull, null);
@@ -492,7 +492,7 @@ namespace WELVAVEX.RH
         {
             this.Cols = new TRegAccionPeriodicoEncabezado();            
             this.Cols.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<int>("Empresa") : 0;
-            this.Cols.Empleado = pItem.Table.Columns.Contains("Empleado") ? pItem.Field<int>("Empleado") : 0;
+            this.Cols.Empleado = pItem.Table.Columns.Contains("Empleado") ? pItem.Field<int?>("Empleado") ?? 0 : 0;
             this.Cols.Numero = pItem.Table.Columns.Contains("Numero") ? pItem.Field<int>("Numero") : 0;
             this.Cols.TipoAccion = pItem.Table.Columns.Contains("TipoAccion") ? pItem.Field<String>("TipoAccion") : "";
             this.Cols.Fecha = pItem.Table.Columns.Contains("Fecha") ? pItem.Field<DateTime>("Fecha") : new DateTime(1900, 1, 1);
