@@ -9,7 +9,7 @@ namespace WELVAVEX.AccesoTablas
     /// </summary>
     public class Acceso_Generico : TConexionBD
     {
-        public const string Ajuste = "WELVAVEX_CONEXION";
+        const string Ajuste = "WELVAVEX_CONEXION";
 
         public Acceso_Generico(string pCadenaConexion = null)
             : base(pCadenaConexion ?? Environment.GetEnvironmentVariable(Ajuste)

@@ -9,7 +9,7 @@ namespace WELVAVEX.AccesoTablas
     /// </summary>
     public abstract class TExpresion
     {
-        public string AsName { get; protected set; }
+        protected string AsName { get; set; }
 
         internal abstract string Sql(List<object> pParametros);
 
