@@ -118,7 +118,7 @@ namespace WELVAVEX.RH
                 }
                 if (pParam.Id > 0)
                 {
-                    vQuery.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
+                    vQuery.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Id));
                 }
                  
                 if (vQuery.Open())
@@ -234,6 +234,8 @@ namespace WELVAVEX.RH
                 if(vSp.Execute())
                 {
                     vSp.Data.TableName = "Consecutivo";
+                    if (_Data.Tables.Contains(vSp.Data.TableName))
+                        _Data.Tables.Remove(vSp.Data.TableName);
                     _Data.Tables.Add(vSp.Data);
                     vResult = vSp.Data.Rows[0].Field<int>(0);
                 }

@@ -368,6 +368,8 @@ namespace WELVAVEX.RH
                 if (vSp.Execute())
                 {
                     vSp.Data.TableName = "Consecutivo";
+                    if (_Data.Tables.Contains(vSp.Data.TableName))
+                        _Data.Tables.Remove(vSp.Data.TableName);
                     _Data.Tables.Add(vSp.Data);
                     vResult = vSp.Data.Rows[0].Field<int>(0);
                 }

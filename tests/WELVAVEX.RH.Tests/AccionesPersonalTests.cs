@@ -80,18 +80,21 @@ namespace WELVAVEX.RH.Tests
         public void Aumentos_YSuConsecutivoAccionP()
         {
             var m = new TAumentos(Bd.Conexion);
-            m.Cols = new TRegAumento { Empresa = 110, Empleado = 1, Numero = 21, SalarioAnterior = 1000m, SalarioActual = 1100m, Tipo = "P", Usuario_Modifica = "ana" };
-            Assert.True(m.Guardar(), m.MsgError);
+            foreach (int Numero in new[] { 21, 22 })
+            {
+                m.Cols = new TRegAumento { Empresa = 110, Empleado = 1, Numero = Numero, SalarioAnterior = 1000m, SalarioActual = 1100m, Tipo = "P", Usuario_Modifica = "ana" };
+                Assert.True(m.Guardar(), m.MsgError);
+            }
             m.Cols = new TRegAumento { Empresa = 110, Empleado = 1, Numero = 21 };
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((1000m, 1100m, "P", DateTime.Today), (m.Cols.SalarioAnterior, m.Cols.SalarioActual, m.Cols.Tipo, m.Cols.Usuario_Fecha_Actualiza.Date));
 
-            Assert.True(m.Listar(new ParamFilter { Empleado = 1 }), m.MsgError);
-            Assert.Equal(21, m.ColsList.Single().Numero);
+            Assert.True(m.Listar(new ParamFilter { Empleado = 1, Id = 22 }), m.MsgError);
+            Assert.Equal(22, m.ColsList.Single().Numero);
 
-            int Primero = new TAumentos(Bd.Conexion).Next_Identity();
+            int Primero = m.Next_Identity();
             Assert.True(Primero > 0);
-            Assert.Equal(Primero + 1, new TAumentos(Bd.Conexion).Next_Identity());
+            Assert.Equal(Primero + 1, m.Next_Identity());
         }
 
         [Fact]
@@ -122,9 +125,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.Listar(new ParamFilter { Empresa = 111, Empleado = 1 }), m.MsgError);
             Assert.Equal(32, m.ColsList.Single().NumeroAP);
 
-            int Primero = new TAumentosRetroActivos(Bd.Conexion).Next_Identity();
+            int Primero = m.Next_Identity();
             Assert.True(Primero > 0);
-            Assert.Equal(Primero + 1, new TAumentosRetroActivos(Bd.Conexion).Next_Identity());
+            Assert.Equal(Primero + 1, m.Next_Identity());
         }
 
         [Fact]

@@ -143,17 +143,16 @@ namespace WELVAVEX.RH.Tests
             var m = new TLiquidacion(Bd.Conexion);
             Assert.True(m.LiquidarEmpleado(132, 1, "Ana Mora Solis", new DateTime(2026, 4, 15), true, "ana"), m.MsgError);
             int Numero = m.Cols.Numero;
+            Assert.True(m.LiquidarEmpleado(132, 2, "Luis Mora Solis", new DateTime(2026, 4, 15), false, "ana"), m.MsgError);
+            Assert.Equal(Numero + 1, m.Cols.Numero);
+
             m.Cols = new TRegLiquidacion { Empresa = 132, Empleado = 1, Numero = Numero };
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((new DateTime(2026, 4, 15), "Ana Mora Solis", "ana", 0, 5400.75m, 3600m), (m.Cols.Fecha_Salida, m.Cols.Beneficiario_Liquidacion, m.Cols.Usuario_Modifica, m.Cols.AsientoConta, m.Cols.MontoLiq, m.Cols.TotalCesantia));
             Assert.Equal(("I", "1"), ((string)Bd.Valor("SELECT Estado FROM PL_Empleados WHERE Empresa = 132 AND Empleado = 1"), (string)Bd.Valor("SELECT ListaNegra FROM PL_Empleados WHERE Empresa = 132 AND Empleado = 1")));
-
-            var Otro = new TLiquidacion(Bd.Conexion);
-            Assert.True(Otro.LiquidarEmpleado(132, 2, "Luis Mora Solis", new DateTime(2026, 4, 15), false, "ana"), Otro.MsgError);
-            Assert.Equal(Numero + 1, Otro.Cols.Numero);
-            Otro.Cols = new TRegLiquidacion { Empresa = 132, Empleado = 2, Numero = Numero + 1 };
-            Assert.True(Otro.ListKey());
-            Assert.Equal("Marta Solis", Otro.Cols.Beneficiario_Liquidacion);
+            m.Cols = new TRegLiquidacion { Empresa = 132, Empleado = 2, Numero = Numero + 1 };
+            Assert.True(m.ListKey());
+            Assert.Equal("Marta Solis", m.Cols.Beneficiario_Liquidacion);
 
             var SinPre = new TLiquidacion(Bd.Conexion);
             Assert.False(SinPre.LiquidarEmpleado(132, 3, "Eva Mora Solis", new DateTime(2026, 4, 15), false, "ana"));

@@ -369,6 +369,8 @@ namespace WELVAVEX.RH
                 if (spData.Execute())
                 {
                     spData.Data.TableName = "Liquidacion";
+                    if (_Data.Tables.Contains(spData.Data.TableName))
+                        _Data.Tables.Remove(spData.Data.TableName);
 
                     _Data.Tables.Add(spData.Data);
 
