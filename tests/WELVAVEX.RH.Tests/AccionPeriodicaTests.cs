@@ -48,6 +48,18 @@ namespace WELVAVEX.RH.Tests
             m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = 0, Desde = new DateTime(2026, 5, 2), Hasta = new DateTime(2026, 5, 3) };
             Assert.False(m.ValidarFechas());
 
+            object AccionP = Bd.Valor("SELECT Consecutivo FROM PL_Consecutivos WHERE Empresa = 999999 AND Tipo = 'AccionP'");
+            Bd.Sql("UPDATE PL_Consecutivos SET Consecutivo = 2147483647 WHERE Empresa = 999999 AND Tipo = 'AccionP'");
+            try
+            {
+                m.Cols = Encabezado(new DateTime(2026, 6, 1), new DateTime(2026, 6, 5));
+                Assert.False(m.Guardar());
+            }
+            finally
+            {
+                Bd.Sql("UPDATE PL_Consecutivos SET Consecutivo = @p0 WHERE Empresa = 999999 AND Tipo = 'AccionP'", AccionP);
+            }
+
             m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = Primero };
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.ListKey());

@@ -168,6 +168,11 @@ namespace WELVAVEX.RH.Tests
             m.Cols = new TRegCargaAumentoExcel { Empresa = 112, Id = 2 };
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.Listar(new ParamFilter { Empresa = 112, Id = 2 }));
+
+            Bd.Sql("UPDATE PL_Consecutivos SET Consecutivo = 2147483647 WHERE Empresa = 113 AND Tipo = 'CARGA_EXCEL_AUMENTO'");
+            m.Cols = new TRegCargaAumentoExcel { Empresa = 113, Comentario = "Sin consecutivo" };
+            Assert.False(m.Guardar());
+            Assert.Equal(1L, Bd.Valor("SELECT COUNT(*) FROM RH_CargaAumento_Excel WHERE Empresa = 113"));
         }
 
         [Fact]

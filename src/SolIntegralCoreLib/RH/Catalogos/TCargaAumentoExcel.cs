@@ -26,6 +26,7 @@ namespace WELVAVEX.RH
             try
             {
                 Cols.Id =  Next_Identity();
+                if (Cols.Id == -1) return false;
                 bool lResult = true;
                 TInsert tInsert = new TInsert(_Transaccion.Conexion);
                 tInsert.Table = "RH_CargaAumento_Excel";

@@ -222,6 +222,7 @@ namespace WELVAVEX.RH
                 var qInsert = new TInsert(this._Transaccion.Conexion);
 
                 Cols.Numero = this.Next_Identity();
+                if (Cols.Numero == -1) return false;
                 qInsert.Table = "RH_AccionPeriodicoEncabezado";
 
                 qInsert.Into("Empresa", new TValue(this.Cols.Empresa));
