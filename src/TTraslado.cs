@@ -188,7 +188,7 @@ namespace WELVAVEX.RH
                 
                 if(pParam.Empresa > 0)
                 {
-                    sqlSelect.Where(new TField("A", "Empresa"), OperadoresFiltros.Like, new TValue(pParam.Empresa));
+                    sqlSelect.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
                 }
                 if (pParam.Empleado > 0)
                 {

@@ -237,7 +237,7 @@ namespace WELVAVEX.RH
                 _Consulta.From(new TFrom("RH_PRELiquidacionSalDevengados", "A", true));
 
                 if (pParam.Empresa > 0)
-                    _Consulta.Where(new TField("A", "Empresa"), OperadoresFiltros.Like, new TValue(pParam.Empresa));
+                    _Consulta.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
                 if (pParam.Empleado > 0)
                     _Consulta.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 if (pParam.Mes > 0)

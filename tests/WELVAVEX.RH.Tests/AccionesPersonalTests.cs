@@ -58,9 +58,9 @@ namespace WELVAVEX.RH.Tests
         public void Traslado()
         {
             var m = new TTraslado(Bd.Conexion);
-            foreach (var (Empleado, Numero) in new[] { (1, 15), (1, 16) })
+            foreach (var (Empresa, Numero) in new[] { (109, 15), (109, 16), (1109, 16) })
             {
-                m.Cols = new TRegTraslado { Empresa = 109, Empleado = Empleado, Numero = Numero, AreaOrigen = 1, DeptoOrigen = 2, SeccionOrigen = 3, OficinaOrigen = 4, AreaDestino = 5, DeptoDestino = 6, SeccionDestino = 7, OficinaDestino = 8, Usuario_Modifica = "ana" };
+                m.Cols = new TRegTraslado { Empresa = Empresa, Empleado = 1, Numero = Numero, AreaOrigen = 1, DeptoOrigen = 2, SeccionOrigen = 3, OficinaOrigen = 4, AreaDestino = 5, DeptoDestino = 6, SeccionDestino = 7, OficinaDestino = 8, Usuario_Modifica = "ana" };
                 Assert.True(m.Guardar(), m.MsgError);
             }
             m.Cols = new TRegTraslado { Empresa = 109, Empleado = 1, Numero = 16 };
@@ -231,6 +231,7 @@ namespace WELVAVEX.RH.Tests
             var m = new TRecargos(Bd.Conexion);
             m.Cols = new TRegRecargos { empresa = 116, empleado = 1, numero = 51, Desde = new DateTime(2026, 3, 1), Planillas = 4, Planillas_aplicadas = 0, Tipo = "P", Monto = 10m, Usuario_Modifica = "ana" };
             Assert.True(m.Guardar(), m.MsgError);
+            Assert.True(new TRecargos(Bd.Conexion) { Cols = new TRegRecargos { empresa = 1116, empleado = 1, numero = 51, Desde = new DateTime(2026, 3, 1), Tipo = "P" } }.Guardar());
             m.Cols.Planillas_aplicadas = 1;
             Assert.True(m.Modificar(), m.MsgError);
             m.Cols = new TRegRecargos { empresa = 116, empleado = 1, numero = 51 };
@@ -259,6 +260,7 @@ namespace WELVAVEX.RH.Tests
                 m.Cols = new TRegHorasNoLaboradas { Empresa = 117, Empleado = 1, Numero = Numero, Fecha = new DateTime(2026, 3, Dia, 8, 0, 0), Horas = 2m, Motivo = "Cita", Usuario_Modifica = "ana" };
                 Assert.True(m.Guardar(), m.MsgError);
             }
+            Assert.True(new THorasNoLaboradas(Bd.Conexion) { Cols = new TRegHorasNoLaboradas { Empresa = 1117, Empleado = 1, Numero = 61, Fecha = new DateTime(2026, 3, 10) } }.Guardar());
             m.Cols = new TRegHorasNoLaboradas { Empresa = 117, Empleado = 1, Numero = 61, Fecha = new DateTime(2026, 3, 10, 8, 0, 0), Horas = 3.5m, Motivo = "Trámite", Usuario_Modifica = "luis" };
             Assert.True(m.Modificar(), m.MsgError);
             Assert.True(m.ListKey(), m.MsgError);

@@ -58,6 +58,7 @@ namespace WELVAVEX.RH.Tests
         {
             Bd.Empleado(120, 1, "Ana");
             Assert.True(new TPermisos(Bd.Conexion) { Cols = Permiso(120, 72) }.Guardar());
+            Assert.True(new TPermisos(Bd.Conexion) { Cols = Permiso(1120, 72) }.Guardar());
             Bd.Encabezado(120, 1, 73, "PE", "CG", new DateTime(2026, 3, 11), new DateTime(2026, 3, 13));
 
             var m = new TPermisos(Bd.Conexion);

@@ -15,9 +15,9 @@ namespace WELVAVEX.RH.Tests
             TotalCesantia = 3600m, TotalVacaciones = 127.5m, DiasAguinaldo = 90, DiasBono14 = 0, Beneficiario_Liquidacion = pBeneficiario
         };
 
-        static TRegLiquidacion Liquidacion(int pNumero) => new TRegLiquidacion
+        static TRegLiquidacion Liquidacion(int pNumero, int pEmpresa = 131) => new TRegLiquidacion
         {
-            Empresa = 131, Empleado = 1, Numero = pNumero, Tipo = 1, Fecha_Ingreso = new DateTime(2020, 1, 6), Fecha_Salida = new DateTime(2026, 3, 31),
+            Empresa = pEmpresa, Empleado = 1, Numero = pNumero, Tipo = 1, Fecha_Ingreso = new DateTime(2020, 1, 6), Fecha_Salida = new DateTime(2026, 3, 31),
             SalarioNeto = 1000m, MontoLiq = 5400.75m, Fecha_Cese = new DateTime(2026, 3, 31), AsientoConta = 0, Usuario_Modifica = "ana",
             Usuario_Fecha_Actualiza = new DateTime(2026, 4, 1), DiasAguinaldo = 90, Beneficiario_Liquidacion = "Ana Mora"
         };
@@ -28,6 +28,7 @@ namespace WELVAVEX.RH.Tests
             var m = new TPreLiquidacion(Bd.Conexion) { Cols = PreLiquidacion(127, 1) };
             Assert.True(m.Guardar(), m.MsgError);
             Assert.True(new TPreLiquidacion(Bd.Conexion) { Cols = PreLiquidacion(127, 2) }.Guardar());
+            Assert.True(new TPreLiquidacion(Bd.Conexion) { Cols = PreLiquidacion(1127, 2) }.Guardar());
             m.Cols.MontoLiq = 5500m;
             m.Cols.DiasBono14 = 15;
             Assert.True(m.Modificar(), m.MsgError);
@@ -36,7 +37,7 @@ namespace WELVAVEX.RH.Tests
             Assert.Equal((5500m, (short)15, 4.5m, "Renuncia", new DateTime(2020, 1, 6)), (m.Cols.MontoLiq, m.Cols.DiasBono14, m.Cols.DiasVacaciones, m.Cols.Motivo, m.Cols.Fecha_Ingreso));
 
             Assert.True(m.Listar(new ParamFilter { Empresa = 127, Empleado = 2 }), m.MsgError);
-            Assert.Equal(5400.75m, m.ColsList.Single(p => p.Empresa == 127).MontoLiq);
+            Assert.Equal(5400.75m, m.ColsList.Single().MontoLiq);
 
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.ListKey());
@@ -51,6 +52,7 @@ namespace WELVAVEX.RH.Tests
                 m.Cols = new TRegPreLiquidacionCXC { Empresa = 128, Empleado = 1, TipoCXC = Tipo, Monto = 100m * Tipo, Beneficiario_CXC = "Banco" };
                 Assert.True(m.Guardar(), m.MsgError);
             }
+            Assert.True(new TPreLiquidacionCXC(Bd.Conexion) { Cols = new TRegPreLiquidacionCXC { Empresa = 1128, Empleado = 1, TipoCXC = 3, Monto = 50m } }.Guardar());
             m.Cols = new TRegPreLiquidacionCXC { Empresa = 128, Empleado = 1, TipoCXC = 2, Monto = 250m };
             Assert.True(m.Modificar(), m.MsgError);
             Assert.True(m.ListKey(), m.MsgError);
@@ -70,9 +72,9 @@ namespace WELVAVEX.RH.Tests
         public void PreLiquidacionSalario()
         {
             var m = new TPreLiquidacionSalario(Bd.Conexion);
-            foreach (var (Tipo, Ingreso) in new[] { ("I", 10), ("D", 20) })
+            foreach (var (Empresa, Tipo, Ingreso) in new[] { (129, "I", 10), (129, "D", 20), (1129, "D", 30) })
             {
-                m.Cols = new TRegPreLiquidacionSalario { Empresa = 129, Empleado = 1, Tipo = Tipo, IngresoDeduccion = Ingreso, Monto = 75m };
+                m.Cols = new TRegPreLiquidacionSalario { Empresa = Empresa, Empleado = 1, Tipo = Tipo, IngresoDeduccion = Ingreso, Monto = 75m };
                 Assert.True(m.Guardar(), m.MsgError);
             }
             m.Cols = new TRegPreLiquidacionSalario { Empresa = 129, Empleado = 1, Tipo = "I", IngresoDeduccion = 10, Monto = 80m };
@@ -94,9 +96,9 @@ namespace WELVAVEX.RH.Tests
         public void PreLiquidacionSalariosDevengados()
         {
             var m = new TPreLiquidacionSalDevengados(Bd.Conexion);
-            foreach (var Mes in new[] { 1, 2 })
+            foreach (var (Empresa, Mes) in new[] { (130, 1), (130, 2), (1130, 1) })
             {
-                m.Cols = new TRegPreLiquidacionSalDevengados { Empresa = 130, Empleado = 1, Mes = Mes, Ano = 2026, SalarioDiario = 33.33m, SalarioMes = 1000m, AcumCesantia = 80m, AcumVacaciones = 40m, DiasLaborados = 30m };
+                m.Cols = new TRegPreLiquidacionSalDevengados { Empresa = Empresa, Empleado = 1, Mes = Mes, Ano = 2026, SalarioDiario = 33.33m, SalarioMes = 1000m, AcumCesantia = 80m, AcumVacaciones = 40m, DiasLaborados = 30m };
                 Assert.True(m.Guardar(), m.MsgError);
             }
             m.Cols = new TRegPreLiquidacionSalDevengados { Empresa = 130, Empleado = 1, Mes = 2, Ano = 2026, SalarioDiario = 35m, SalarioMes = 1050m, AcumCesantia = 84m, AcumVacaciones = 42m, DiasLaborados = 28m };
@@ -117,6 +119,7 @@ namespace WELVAVEX.RH.Tests
             var m = new TLiquidacion(Bd.Conexion) { Cols = Liquidacion(1) };
             Assert.True(m.Guardar(), m.MsgError);
             Assert.True(new TLiquidacion(Bd.Conexion) { Cols = Liquidacion(2) }.Guardar());
+            Assert.True(new TLiquidacion(Bd.Conexion) { Cols = Liquidacion(2, 1131) }.Guardar());
             m.Cols.AsientoConta = 7;
             m.Cols.Beneficiario_Preaviso = "Luis Mora";
             Assert.True(m.Modificar(), m.MsgError);
@@ -125,7 +128,7 @@ namespace WELVAVEX.RH.Tests
             Assert.Equal((7, "Luis Mora", 5400.75m, (short)90), (m.Cols.AsientoConta, m.Cols.Beneficiario_Preaviso, m.Cols.MontoLiq, m.Cols.DiasAguinaldo));
 
             Assert.True(m.Listar(new ParamFilter { Empresa = 131, Numero = "2" }), m.MsgError);
-            Assert.Equal(2, m.ColsList.Single(l => l.Empresa == 131).Numero);
+            Assert.Equal((131, 2), (m.ColsList.Single().Empresa, m.ColsList.Single().Numero));
 
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.ListKey());

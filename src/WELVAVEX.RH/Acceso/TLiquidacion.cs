@@ -296,7 +296,7 @@ namespace WELVAVEX.RH
                 qr.From(new TFrom("RH_Liquidacion", "A", true));
                 if (pParam.Empresa > 0)
                 {
-                    qr.Where(new TField("A", "Empresa"), OperadoresFiltros.MayorOIgual, new TValue(pParam.Empresa));
+                    qr.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
                 }
                 if (pParam.Empleado > 0)
                 {

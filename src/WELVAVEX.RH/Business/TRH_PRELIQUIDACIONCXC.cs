@@ -209,7 +209,7 @@ namespace WELVAVEX.RH
                 osql.From(new TFrom("RH_PRELiquidacionCXC", "A", true));
 
                 if (pParam.Empresa > 0)
-                    osql.Where(new TField("A", "Empresa"), OperadoresFiltros.GreaterEqual, new TValue(pParam.Empresa));
+                    osql.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
 
                 if (pParam.Empleado > 0)
                     osql.Where(new TField("A", "Empleado"), OperadoresFiltros.Equal, new TValue(pParam.Empleado));

@@ -181,7 +181,7 @@ namespace WELVAVEX.RH
                 MyQuery.From(new TFrom("RH_Recargos", "A", true));
                 if (pParam.Empresa > 0)
                 {
-                    MyQuery.Where(new TField("A", "empresa"), OperadoresFiltros.Like, new TValue(pParam.Empresa));
+                    MyQuery.Where(new TField("A", "empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
                 }
                 if (pParam.Empleado > 0)
                 {

@@ -190,7 +190,7 @@ namespace WELVAVEX.RH
 
                 if (pParam.Empresa > 0)
                 {
-                    query.Where(new TField("A", "Empresa"), OperadoresFiltros.Like, new TValue(pParam.Empresa));
+                    query.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
                 }
                 if (pParam.Empleado > 0)
                 {

@@ -268,7 +268,7 @@ namespace WELVAVEX.RH
                 Query.From(new TFrom("RH_Permisos", "A", true));
                 if (pParam.Empresa > 0)
                 {
-                    Query.Where(new TField("A", "Empresa"), OperadoresFiltros.Like, new TValue(pParam.Empresa));
+                    Query.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
                 }
                 if (pParam.Empleado > 0)
                 {
