@@ -45,6 +45,8 @@ namespace WELVAVEX.RH.Tests
             m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = 0, TipoAccion = "VA", Desde = new DateTime(2026, 4, 5), Hasta = new DateTime(2026, 4, 20) };
             Assert.True(m.ValidarFechas(), m.MsgError);
             Assert.Equal((1, "VA"), (m.Cols.Empleado, m.Cols.TipoAccion));
+            m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = 0, Desde = new DateTime(2026, 4, 3), Hasta = new DateTime(2026, 4, 6) };
+            Assert.True(m.ValidarFechas(), m.MsgError);
             m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = 0, Desde = new DateTime(2026, 5, 2), Hasta = new DateTime(2026, 5, 3) };
             Assert.False(m.ValidarFechas());
 

@@ -430,7 +430,8 @@ namespace WELVAVEX.RH
                 sql.Append("	and empleado = " + this.Cols.Empleado.ToString() + " ");
                 sql.Append("	and Estado <> 'N' ");
                 sql.Append(" and ((Desde >= '" + String.Format("{0:yyyyMMdd}", this.Cols.Desde) + "' and Desde <= '" + String.Format("{0:yyyyMMdd}", this.Cols.Hasta) + "') ");
-                sql.Append("	or (Hasta >= '" + String.Format("{0:yyyyMMdd}", this.Cols.Desde) + "' and Hasta <= '" + String.Format("{0:yyyyMMdd}", this.Cols.Hasta) + "')) ");
+                sql.Append("	or (Hasta >= '" + String.Format("{0:yyyyMMdd}", this.Cols.Desde) + "' and Hasta <= '" + String.Format("{0:yyyyMMdd}", this.Cols.Hasta) + "') ");
+                sql.Append("	or (Desde <= '" + String.Format("{0:yyyyMMdd}", this.Cols.Desde) + "' and Hasta >= '" + String.Format("{0:yyyyMMdd}", this.Cols.Hasta) + "')) ");
                 sql.Append(" and Numero <> " + this.Cols.Numero.ToString() + " ");
                 if (this.Cols.TipoAccion != null && this.Cols.TipoAccion != String.Empty)
                 {
