@@ -225,6 +225,7 @@ namespace WELVAVEX.RH
         }
 
         void Record_Load_List() {
+            ColsList = new List<WELVAVEX.AccesoTablas.TRegTraslado>();
             ColsList.AddRange((from DataRow item in _Data.Tables[0].AsEnumerable()
                                select Record_Col(item)));
         }

@@ -191,6 +191,7 @@ namespace WELVAVEX.RH
 
         void Record_Load_List()
         {
+            _ColsList = new List<TRegAumento>();
             foreach (DataRow vItem in _Data.Tables[0].Rows)
             {
                 TRegAumento vCol = new TRegAumento();

@@ -324,6 +324,7 @@ namespace WELVAVEX.RH
 
         void Record_Load_List()
         {
+            _ColsList = new List<TRegAumentosRetroactivos>();
             foreach (DataRow vItem in _Data.Tables[0].Rows)
             {
                 TRegAumentosRetroactivos vCol = new TRegAumentosRetroactivos();

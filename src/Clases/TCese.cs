@@ -314,6 +314,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegCese>();
             TRegCese item;
 
             foreach (DataRow row in _Data.Tables[0].Rows)

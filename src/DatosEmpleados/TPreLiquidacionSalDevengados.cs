@@ -278,6 +278,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegPreLiquidacionSalDevengados>();
             TRegPreLiquidacionSalDevengados Reg;
             foreach (var Item in _Data.Tables[0].AsEnumerable())
             {

@@ -259,6 +259,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegPreLiquidacionSalario>();
             TRegPreLiquidacionSalario Reg;
             foreach (var Item in _Data.Tables[0].AsEnumerable())
             {

@@ -193,6 +193,7 @@ namespace WELVAVEX.RH
         }
         private void Record_Load_ListDetalle()
         {
+            ColsListDetalle = new List<TRegCargaAumentoExcelDetalle>();
             foreach (DataRow Row in this._Data.Tables[0].Rows)
             {                
                 TRegCargaAumentoExcelDetalle Col = new TRegCargaAumentoExcelDetalle();

@@ -220,6 +220,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegCategoriasAP>();
             foreach (DataRow Row in this._Data.Tables[0].Rows)
             {                
                 TRegCategoriasAP Col = new TRegCategoriasAP();

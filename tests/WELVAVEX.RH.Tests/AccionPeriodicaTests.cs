@@ -76,7 +76,6 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.ConsultaEncabezadoAccionPersonal(125, 95), m.ColsList.FirstOrDefault()?.MsgError);
             Assert.Equal((0, "VA", new DateTime(2026, 4, 3)), (m.ColsList.Single().Empleado, m.ColsList.Single().TipoAccion, m.ColsList.Single().Hasta));
-            m.ColsList.Clear();
             Assert.True(m.ConsultaEncabezadoAccionPersonal(125, 96), m.ColsList.FirstOrDefault()?.MsgError);
             Assert.Equal(("AP", new DateTime(2026, 3, 1), new DateTime(1900, 1, 1)), (m.ColsList.Single().TipoAccion, m.ColsList.Single().Fecha, m.ColsList.Single().Desde));
         }
@@ -102,23 +101,19 @@ namespace WELVAVEX.RH.Tests
             m.Cols.Estado = "P";
             m.Cols.Usuario_Modifica = "ana";
             Assert.True(m.Modificar(), m.MsgError);
-            m.ColsList.Clear();
             Assert.True(m.ListarPorEstadoDistintoDe(126, 97, "A"), m.MsgError);
             Assert.Equal((1, "P"), (m.ColsList.Single().Empleado, m.ColsList.Single().Estado));
 
             m.Cols = Linea(126, 1, 97, 1);
-            m.ColsList.Clear();
             Assert.True(m.ListarDias(), m.MsgError);
             Assert.Equal(2, m.ColsList.Count);
 
             m.Cols = new TRegAccionPeriodicoDetalle { Empresa = 126, Empleado = 1, Numero = 97, Estado = "N", EstadoAct = "A", Usuario_Modifica = "luis" };
             Assert.True(m.AnularGral(), m.MsgError);
-            m.ColsList.Clear();
             Assert.True(m.Listar(new ParamFilter { Empresa = 126, Empleado = 1, Numero = "97", Descripcion = "N" }), m.MsgError);
             Assert.Equal(2, m.ColsList.Count);
 
             Assert.True(m.Eliminar(126, 1, 97, Ids[0]), m.MsgError);
-            m.ColsList.Clear();
             Assert.True(m.Listar(new ParamFilter { Empresa = 126, Empleado = 1, Numero = "97", Descripcion = "" }));
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Eliminar(126, 1, 97, 0), m.MsgError);

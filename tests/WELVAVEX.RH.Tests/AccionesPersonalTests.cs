@@ -24,6 +24,8 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey());
             Assert.Equal(1250m, m.Cols.SalarioActual);
 
+            Assert.True(m.Listar(new ParamFilter()), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empleado = 2 }), m.MsgError);
             Assert.Equal(12, m.ColsList.Single().Numero);
 
@@ -47,6 +49,8 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((8, "luis", DateTime.Today), (m.Cols.PuestoActual, m.Cols.Usuario_Modifica, m.Cols.Usuario_Fecha_Actualiza.Date));
 
+            Assert.True(m.Listar(new ParamFilter { Empresa = 108 }), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 108, Empleado = 2 }), m.MsgError);
             Assert.Equal(14, m.ColsList.Single().Numero);
 
@@ -69,6 +73,8 @@ namespace WELVAVEX.RH.Tests
             m.Cols.OficinaDestino = 9;
             Assert.True(m.Modificar(), m.MsgError);
 
+            Assert.True(m.Listar(new ParamFilter { Empresa = 109, Empleado = 1 }), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 109, Empleado = 1, Numero = "16" }), m.MsgError);
             Assert.Equal(9, m.ColsList.Single().OficinaDestino);
 
@@ -121,7 +127,6 @@ namespace WELVAVEX.RH.Tests
 
             m.Cols = Linea(31, 0);
             Assert.True(m.EliminarEmpleadoNumeroAP(), m.MsgError);
-            m.ColsList.Clear();
             Assert.True(m.Listar(new ParamFilter { Empresa = 111, Empleado = 1 }), m.MsgError);
             Assert.Equal(32, m.ColsList.Single().NumeroAP);
 
@@ -165,6 +170,9 @@ namespace WELVAVEX.RH.Tests
             TRegCargaAumentoExcel Aplicado = Leer(1);
             Assert.Equal(("Aplicado", "eva", true), (Aplicado.EstadoDesc, Aplicado.Usuario_aplica, Aplicado.Fecha_Aplica.HasValue));
 
+            Assert.True(m.Listar(new ParamFilter { Empresa = 112 }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 112 }), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             m.Cols = new TRegCargaAumentoExcel { Empresa = 112, Id = 2 };
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.Listar(new ParamFilter { Empresa = 112, Id = 2 }));
@@ -184,6 +192,8 @@ namespace WELVAVEX.RH.Tests
                 m.ColsDetalle = new TRegCargaAumentoExcelDetalle { Empresa = 114, Id = 1, Empleado = Empleado, Nombre = "Ana Mora", Cedula = "1-111", SalarioActual = 1000m, MontoAplicaSug = 50m, MontoAplica = 50m, Moneda_Salario = 1, Salario_Base_Extranjera = 0m, Usuario_Modifica = "ana" };
                 Assert.True(m.GuardarDetalle(), m.MsgError);
             }
+            Assert.True(m.ListarDetalle(new ParamFilter { Empresa = 114, Id = 1 }), m.MsgError);
+            Assert.Equal(2, m.ColsListDetalle.Count);
             m.ColsDetalle = new TRegCargaAumentoExcelDetalle { Empresa = 114, Id = 1, Empleado = 1, AccionGenerada = 77, MontoAplica = 60m };
             Assert.True(m.ActualizarArchivoDetalle(), m.MsgError);
             Assert.True(m.ActualizarArchivoDetalleMontoAplica(), m.MsgError);
@@ -213,7 +223,6 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.Listar(new ParamFilter { Empresa = 115, Tipo = "S" }), m.MsgError);
             Assert.Equal(41, m.ColsList.Single().Numero);
 
-            m.ColsList.Clear();
             Assert.True(m.ConsultarDatosCese(new ParamFilter { Empresa = 115, Descripcion = "P" }), m.MsgError);
             Assert.Equal(("Mora Solis Ana", "Sin Responsabilidad"), (m.ColsList.Single().NomCompleto, m.ColsList.Single().TipoDesc));
             Assert.False(m.ConsultarDatosCese(new ParamFilter { Empresa = 115, EstadoHoras = "P" }));
@@ -269,11 +278,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.Listar(new ParamFilter { Empresa = 117, Empleado = 1 }), m.MsgError);
             Assert.Equal(4, m.ColsList.Count);
 
-            m.ColsList.Clear();
             Assert.True(m.ConsultarDetalleEmpleadoEstado(new ParamFilter { Empresa = 117, EstadoHoras = "N" }), m.MsgError);
             Assert.Equal((63, "Mora Solis Ana"), (m.ColsList.Single().Numero, m.ColsList.Single().NomCompleto));
 
-            m.ColsList.Clear();
             Assert.True(m.ConsultarPorFecha(new ParamFilter { Empresa = 117, Empleado = 1, Numero = "61", Fecha = new DateTime(2026, 3, 10, 14, 0, 0) }), m.MsgError);
             Assert.Equal(62, m.ColsList.Single().Numero);
 

@@ -20,6 +20,8 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal("Licencia", m.Cols.Descripcion);
 
+            Assert.True(m.Listar(new ParamFilter { Empresa = 101 }), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             m.Cols = new TRegTipoDocumentos { Empresa = 101, Id = 2, Descripcion = "Cédula de identidad", Usuario_Modifica = "luis" };
             Assert.True(m.Modificar(), m.MsgError);
             Assert.True(m.Listar(new ParamFilter { Empresa = 101 }), m.MsgError);
@@ -57,6 +59,8 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.ListKey());
+            Assert.True(m.Listar(new ParamFilter { Descripcion = "J2" }), m.MsgError);
+            Assert.Equal("Enfermedad J2", m.ColsList.Single().Descripcion);
         }
 
         [Fact]
@@ -70,10 +74,8 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.Listar(new ParamFilter { Empresa = 103 }), m.MsgError);
             Assert.Equal(new[] { 2, 1 }, m.ColsList.Select(c => c.id));
-            m.ColsList.Clear();
             Assert.True(m.Listar(new ParamFilter { Empresa = 103, Nombre = "stamo" }), m.MsgError);
             Assert.Equal(4100, m.ColsList.Single().CtaContable);
-            m.ColsList.Clear();
             Assert.True(m.Listar(new ParamFilter { Empresa = 103, CtaContable = 4200 }), m.MsgError);
             Assert.Equal("Adelanto de salario", m.ColsList.Single().Nombre);
 
@@ -104,6 +106,8 @@ namespace WELVAVEX.RH.Tests
             m.Cols = new TRegTipoAccionInformativa { id = Leido.id };
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal("Reconocimiento J4", m.Cols.nombre);
+            Assert.True(m.Listar(new ParamFilter { Nombre = "Reconocimiento J4" }), m.MsgError);
+            Assert.Equal(Leido.id, m.ColsList.Single().id);
 
             m.Cols.Usuario_Modifica = "luis";
             Assert.True(m.Eliminar(), m.MsgError);

@@ -25,7 +25,6 @@ namespace WELVAVEX.RH.Tests
 
             m.Cols = new TRegHijos { Empresa = 105, Empleado = 1, Linea = 1 };
             Assert.True(m.Eliminar(), m.MsgError);
-            m.ColsList.Clear();
             Assert.True(m.Listar(new ParamFilter { Empresa = 105, Empleado = 1 }));
             Assert.Equal("Mateo", m.ColsList.Single().Nombre);
 
@@ -63,7 +62,6 @@ namespace WELVAVEX.RH.Tests
 
             string[] Listar(ParamFilter pParam)
             {
-                m.ColsList.Clear();
                 m.Listar(pParam);
                 return m.ColsList.Select(c => c.Nombre).ToArray();
             }

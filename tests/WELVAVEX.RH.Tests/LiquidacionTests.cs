@@ -36,6 +36,8 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((5500m, (short)15, 4.5m, "Renuncia", new DateTime(2020, 1, 6)), (m.Cols.MontoLiq, m.Cols.DiasBono14, m.Cols.DiasVacaciones, m.Cols.Motivo, m.Cols.Fecha_Ingreso));
 
+            Assert.True(m.Listar(new ParamFilter { Empresa = 127 }), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 127, Empleado = 2 }), m.MsgError);
             Assert.Equal(5400.75m, m.ColsList.Single().MontoLiq);
 
@@ -60,6 +62,8 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.ListKey());
+            Assert.True(m.Listar(new ParamFilter { Empresa = 128, Empleado = 1 }), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 128, Empleado = 1, intTipo = 3 }), m.MsgError);
             Assert.Equal(300m, m.ColsList.Single().Monto);
 
@@ -82,6 +86,8 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal(80m, m.Cols.Monto);
 
+            Assert.True(m.Listar(new ParamFilter { Empresa = 129, Empleado = 1 }), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 129, Empleado = 1, Tipo = "D" }), m.MsgError);
             Assert.Equal(20, m.ColsList.Single().IngresoDeduccion);
 
@@ -106,6 +112,8 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((1050m, 28m), (m.Cols.SalarioMes, m.Cols.DiasLaborados));
 
+            Assert.True(m.Listar(new ParamFilter { Empresa = 130, Empleado = 1 }), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 130, Empleado = 1, Mes = 1, Anno = 2026 }), m.MsgError);
             Assert.Equal(33.33m, m.ColsList.Single().SalarioDiario);
 
@@ -129,6 +137,8 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.Listar(new ParamFilter { Empresa = 131, Numero = "2" }), m.MsgError);
             Assert.Equal((131, 2), (m.ColsList.Single().Empresa, m.ColsList.Single().Numero));
+            Assert.True(m.Listar(new ParamFilter { Empresa = 131, Empleado = 1 }), m.MsgError);
+            Assert.Equal(new[] { 1, 2 }, m.ColsList.Select(l => l.Numero).OrderBy(n => n));
 
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.ListKey());
@@ -176,6 +186,8 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.CalcularLiquidacion(133, 1, new DateTime(2026, 3, 15), 2m), m.MsgError);
             Assert.Equal(new[] { ("04/2025", 1808m, 4, 2025), ("03/2026", 1806m, 3, 2026) }, m.ColsList.Select(c => (c.Periodo, c.Monto, c.Mes, c.Ano)));
             Assert.Equal((60m, 30m, 75m, 150m), (m.ColsList[0].MontoDia, m.ColsList[0].DiasLaborados, m.ColsList[0].MontoVaca, m.ColsList[0].MontoCesa));
+            Assert.True(m.CalcularLiquidacion(133, 1, new DateTime(2026, 3, 15), 2m), m.MsgError);
+            Assert.Equal(2, m.ColsList.Count);
 
             Assert.False(new TRH(Bd.Conexion).CalcularLiquidacion(133, 2, new DateTime(2026, 3, 15), 2m));
         }

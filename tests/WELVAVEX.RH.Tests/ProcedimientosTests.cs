@@ -76,7 +76,6 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.AumentoRetroActivo(136, new DateTime(2026, 2, 1), "Aumento general", 0, "M", 50m, "ana"), m.MsgError);
             Assert.Equal((1150m, 2050m, 3000m), (Salario(1), Salario(2), Salario(3)));
-            Aumentos.ColsList.Clear();
             Assert.True(Aumentos.Listar(new ParamFilter()), Aumentos.MsgError);
             Assert.Equal(new[] { (1, 1000m, 1100m), (1, 1100m, 1150m), (2, 2000m, 2050m) }, Aumentos.ColsList.Select(a => (a.Empleado, a.SalarioAnterior, a.SalarioActual)).OrderBy(a => a));
         }

@@ -255,6 +255,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegDocumentosxEmpleado>();
             foreach (DataRow item in _Data.Tables[0].Rows)
             {
                 TRegDocumentosxEmpleado ColsX = new TRegDocumentosxEmpleado();

@@ -194,6 +194,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegHijos>();
             foreach (DataRow item in _Data.Tables[0].Rows)
             {
                 TRegHijos ColsTipoDocu = new TRegHijos();

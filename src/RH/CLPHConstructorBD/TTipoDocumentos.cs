@@ -277,6 +277,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new System.Collections.Generic.List<TRegTipoDocumentos>();
             foreach (DataRow pItem in _Data.Tables[0].Rows)
             {
                 TRegTipoDocumentos item = new TRegTipoDocumentos();

@@ -291,6 +291,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new System.Collections.Generic.List<TRegTipoIncapacidad>();
             foreach (DataRow pItem in _Data.Tables[0].Rows)
             {
                 TRegTipoIncapacidad item = new TRegTipoIncapacidad();

@@ -399,6 +399,7 @@ namespace WELVAVEX.RH
         #region <Private>
         private void Record_Load_List()
         {
+            this.ColsList = new List<TRegLiquidacion>();
             TRegLiquidacion Item;
 
             foreach (DataRow eRow in _Data.Tables[0].Rows)

@@ -354,6 +354,7 @@ namespace WELVAVEX.RH
         }
         private void Record_Load_List()
         {
+            ColsList = new List<TRegPreLiquidacion>();
             TRegPreLiquidacion Col;
 
             foreach (DataRow Item in this._Data.Tables[0].Rows)

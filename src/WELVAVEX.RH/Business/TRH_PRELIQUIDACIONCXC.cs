@@ -253,6 +253,7 @@ namespace WELVAVEX.RH
         }
         private void Record_Load_List()
         {
+            ColsList = new List<TRegPreLiquidacionCXC>();
             TRegPreLiquidacionCXC Col;
 
             foreach (DataRow Item in this._Data.Tables[0].Rows)

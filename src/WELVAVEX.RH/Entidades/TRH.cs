@@ -33,6 +33,7 @@ namespace WELVAVEX.RH
                 {
                     if (store.RowAfected>0)
                     {
+                        ColsList = new List<TRegCalculoLiquidacion>();
                         foreach (DataRow Row in store.Data.Rows)
                         {
                             ColsList.Add(new TRegCalculoLiquidacion()

@@ -399,6 +399,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegHorasNoLaboradas>();
             TRegHorasNoLaboradas item;
 
             foreach (DataRow row in _Data.Tables[0].Rows)

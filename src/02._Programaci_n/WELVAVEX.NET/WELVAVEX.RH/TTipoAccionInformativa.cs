@@ -218,6 +218,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegTipoAccionInformativa>();
             
             foreach (DataRow rw in _Data.Tables[0].Rows)
             {

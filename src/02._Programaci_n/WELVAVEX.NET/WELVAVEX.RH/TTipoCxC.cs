@@ -248,6 +248,7 @@ namespace WELVAVEX.RH
 
         private void Record_Load_List()
         {
+            ColsList = new List<TRegTipoCxC>();
             
             foreach (DataRow rw in _Data.Tables[0].Rows)
             {

@@ -371,6 +371,7 @@ namespace WELVAVEX.RH
         }
         private void Record_Load_List()
         {
+            ColsList = new System.Collections.Generic.List<TRegAccionPeriodicoDetalle>();
             foreach (DataRow item in _Data.Tables[0].Rows)
             {
                 TRegAccionPeriodicoDetalle _Reg = new TRegAccionPeriodicoDetalle();

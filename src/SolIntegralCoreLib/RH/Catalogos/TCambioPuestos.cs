@@ -231,6 +231,7 @@ namespace WELVAVEX.RH
 
         void Record_Load_List()
         {
+            ColsList = new List<TRegCambioPuestos>();
             foreach (DataRow Item in _Data.Tables[0].Rows)
             {
                 TRegCambioPuestos rCategoria = new TRegCambioPuestos();

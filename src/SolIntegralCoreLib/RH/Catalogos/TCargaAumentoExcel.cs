@@ -221,6 +221,7 @@ namespace WELVAVEX.RH
 
         void Record_Load_List()
         {
+            ColsList = new List<TRegCargaAumentoExcel>();
             foreach (DataRow Item in _Data.Tables[0].Rows)
             {
                 TRegCargaAumentoExcel rCategoria = new TRegCargaAumentoExcel();

@@ -476,6 +476,7 @@ namespace WELVAVEX.RH
         #region Funciones Privadas
         private void Record_Load_List()
         {
+            this.ColsList = new List<TRegAccionPeriodicoEncabezado>();
             foreach (DataRow r in this._Data.Tables[0].Rows)
             {
                 TRegAccionPeriodicoEncabezado Registro = new TRegAccionPeriodicoEncabezado();
