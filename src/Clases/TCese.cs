@@ -186,7 +186,7 @@ namespace WELVAVEX.RH
                 {
                     Query.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     Query.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }
@@ -264,7 +264,7 @@ namespace WELVAVEX.RH
                 {
                     Query.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     Query.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }

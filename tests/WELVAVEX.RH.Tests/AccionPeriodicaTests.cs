@@ -39,7 +39,7 @@ namespace WELVAVEX.RH.Tests
 
             m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = Primero, Estado = "P", Usuario_Modifica = "luis" };
             Assert.True(m.ActualizarEstado(), m.MsgError);
-            Assert.True(m.Listar(new ParamFilter { Empresa = 124, Empleado = 1, Numero = "0", Tipo = "VA" }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 124, Empleado = 1, Numero = "", Tipo = "VA" }), m.MsgError);
             Assert.Equal(new[] { (Primero, "P"), (Primero + 1, "N") }, m.ColsList.Select(e => (e.Numero, e.Estado)));
 
             m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = 0, TipoAccion = "VA", Desde = new DateTime(2026, 4, 5), Hasta = new DateTime(2026, 4, 20) };
@@ -129,7 +129,7 @@ namespace WELVAVEX.RH.Tests
                 m.Cols = Linea(127, 1, 98, Dia);
                 Assert.True(m.Guardar(), m.MsgError);
             }
-            Assert.True(m.Listar(new ParamFilter { Empresa = 127, Empleado = 1, Numero = "98", Descripcion = "A" }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 127, Empleado = 1, Numero = "", Descripcion = "A" }), m.MsgError);
             int[] Ids = m.ColsList.Select(l => l.IdDetalle).ToArray();
             Assert.True(new TPermisos(Bd.Conexion) { Cols = AusenciasTests.Permiso(127, 1, Ids[0]) }.Guardar());
             Assert.True(new TPermisos(Bd.Conexion) { Cols = AusenciasTests.Permiso(127, 2, Ids[1]) }.Guardar());

@@ -24,7 +24,7 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey());
             Assert.Equal(1250m, m.Cols.SalarioActual);
 
-            Assert.True(m.Listar(new ParamFilter()), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Numero = "" }), m.MsgError);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empleado = 2 }), m.MsgError);
             Assert.Equal(12, m.ColsList.Single().Numero);
@@ -73,7 +73,7 @@ namespace WELVAVEX.RH.Tests
             m.Cols.OficinaDestino = 9;
             Assert.True(m.Modificar(), m.MsgError);
 
-            Assert.True(m.Listar(new ParamFilter { Empresa = 109, Empleado = 1 }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 109, Empleado = 1, Numero = "" }), m.MsgError);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 109, Empleado = 1, Numero = "16" }), m.MsgError);
             Assert.Equal(9, m.ColsList.Single().OficinaDestino);
@@ -220,10 +220,10 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal(("S", new DateTime(2026, 3, 31), 10m, new DateTime(2026, 4, 10)), (m.Cols.Tipo, m.Cols.Fecha, m.Cols.DiasAplicar, m.Cols.Hasta));
 
-            Assert.True(m.Listar(new ParamFilter { Empresa = 115, Tipo = "S" }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 115, Numero = "", Tipo = "S" }), m.MsgError);
             Assert.Equal(41, m.ColsList.Single().Numero);
 
-            Assert.True(m.ConsultarDatosCese(new ParamFilter { Empresa = 115, Descripcion = "P" }), m.MsgError);
+            Assert.True(m.ConsultarDatosCese(new ParamFilter { Empresa = 115, Numero = "", Descripcion = "P" }), m.MsgError);
             Assert.Equal(("Mora Solis Ana", "Sin Responsabilidad"), (m.ColsList.Single().NomCompleto, m.ColsList.Single().TipoDesc));
             Assert.False(m.ConsultarDatosCese(new ParamFilter { Empresa = 115, EstadoHoras = "P" }));
 
@@ -247,7 +247,7 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((new DateTime(2026, 3, 1), 1, 10m), (m.Cols.Desde, m.Cols.Planillas_aplicadas, m.Cols.Monto));
 
-            Assert.True(m.Listar(new ParamFilter { Empresa = 116, Tipo = "P" }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 116, Numero = "", Tipo = "P" }), m.MsgError);
             Assert.Equal(51, m.ColsList.Single().numero);
 
             Assert.True(m.ConsultarDetalleRecargoPorEstado(116, "P"), m.MsgError);
@@ -275,14 +275,16 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((3.5m, "Trámite"), (m.Cols.Horas, m.Cols.Motivo));
 
-            Assert.True(m.Listar(new ParamFilter { Empresa = 117, Empleado = 1 }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 117, Empleado = 1, Numero = "" }), m.MsgError);
             Assert.Equal(4, m.ColsList.Count);
 
-            Assert.True(m.ConsultarDetalleEmpleadoEstado(new ParamFilter { Empresa = 117, EstadoHoras = "N" }), m.MsgError);
+            Assert.True(m.ConsultarDetalleEmpleadoEstado(new ParamFilter { Empresa = 117, Numero = "", EstadoHoras = "N" }), m.MsgError);
             Assert.Equal((63, "Mora Solis Ana"), (m.ColsList.Single().Numero, m.ColsList.Single().NomCompleto));
 
             Assert.True(m.ConsultarPorFecha(new ParamFilter { Empresa = 117, Empleado = 1, Numero = "61", Fecha = new DateTime(2026, 3, 10, 14, 0, 0) }), m.MsgError);
             Assert.Equal(62, m.ColsList.Single().Numero);
+            Assert.True(m.ConsultarPorFecha(new ParamFilter { Empresa = 117, Empleado = 1, Numero = "", Fecha = new DateTime(2026, 3, 10) }), m.MsgError);
+            Assert.Equal(new[] { 61, 62 }, m.ColsList.Select(h => h.Numero).OrderBy(n => n));
 
             m.Cols = new TRegHorasNoLaboradas { Empresa = 117, Empleado = 1, Numero = 64 };
             Assert.True(m.Eliminar(), m.MsgError);

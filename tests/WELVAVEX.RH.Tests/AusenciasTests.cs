@@ -62,14 +62,14 @@ namespace WELVAVEX.RH.Tests
             Bd.Encabezado(120, 1, 73, "PE", "CG", new DateTime(2026, 3, 11), new DateTime(2026, 3, 13));
 
             var m = new TPermisos(Bd.Conexion);
-            Assert.True(m.Listar(new ParamFilter { Empresa = 120, Fecha = Dia12 }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 120, Numero = "", Fecha = Dia12 }), m.MsgError);
             Assert.Equal(72, m.ColsList.Single().Numero);
             Assert.False(m.Listar(new ParamFilter { Empresa = 120, Fecha = new DateTime(2026, 3, 20) }));
 
-            Assert.True(m.ConsultarDetallePermisosEmpleado(new ParamFilter { Empresa = 120, Fecha = Dia12 }), m.MsgError);
+            Assert.True(m.ConsultarDetallePermisosEmpleado(new ParamFilter { Empresa = 120, Numero = "", Fecha = Dia12 }), m.MsgError);
             Assert.Equal((72, "Mora Solis Ana"), (m.ColsList.Single().Numero, m.ColsList.Single().NomCompleto));
 
-            Assert.True(m.ConsultarDetallePermisosEncabezado(new ParamFilter { Empresa = 120, Fecha = Dia12, EstadoHoras = "A" }), m.MsgError);
+            Assert.True(m.ConsultarDetallePermisosEncabezado(new ParamFilter { Empresa = 120, Numero = "", Fecha = Dia12, EstadoHoras = "A" }), m.MsgError);
             Assert.Equal(new[] { (72, "V", Dia10), (73, "N", new DateTime(2026, 3, 11)) }, m.ColsList.Select(p => (p.Numero, p.Version, p.Desde)));
         }
 
@@ -112,11 +112,11 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((Tipo, 2m, "P", 20m), (m.Cols.Tipo, m.Cols.DiasAplicados, m.Cols.Estado, m.Cols.MontoPagoDia));
 
-            Assert.True(m.Listar(new ParamFilter { Empresa = 122, intTipo = Tipo, Fecha = Dia12, EstadoHoras = "A" }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 122, Numero = "", intTipo = Tipo, Fecha = Dia12, EstadoHoras = "A" }), m.MsgError);
             Assert.Equal(new[] { 82, 83 }, m.ColsList.Select(i => i.Numero).OrderBy(n => n));
             Assert.False(m.Listar(new ParamFilter { Empresa = 122, Fecha = new DateTime(2026, 3, 20) }));
 
-            Assert.True(m.ConsultarDetalleIncapacidadPorEstado(new ParamFilter { Empresa = 122, EstadoHoras = "P" }), m.MsgError);
+            Assert.True(m.ConsultarDetalleIncapacidadPorEstado(new ParamFilter { Empresa = 122, Numero = "", EstadoHoras = "P" }), m.MsgError);
             Assert.Equal(("Enfermedad J18", "Mora Solis Ana", 81), (m.ColsList.Single().TipoDesc, m.ColsList.Single().NomCompleto, m.ColsList.Single().Numero));
 
             Assert.True(m.ConsultaIncapacidadEncabezado(122, "P", "IN"), m.ColsList.FirstOrDefault()?.MsgError);
@@ -155,11 +155,11 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((1m, "P"), (m.Cols.DiasSaldo, m.Cols.Estado));
 
-            Assert.True(m.Listar(new ParamFilter { Empresa = 123, Fecha = Dia12, EstadoHoras = "A" }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 123, Numero = "", Fecha = Dia12, EstadoHoras = "A" }), m.MsgError);
             Assert.Equal(new[] { 92, 93 }, m.ColsList.Select(s => s.Numero).OrderBy(n => n));
             Assert.False(m.Listar(new ParamFilter { Empresa = 123, Fecha = new DateTime(2026, 3, 20) }));
 
-            Assert.True(m.ConsultarDetalleSuspensionPorEstado(new ParamFilter { Empresa = 123, EstadoHoras = "P" }), m.MsgError);
+            Assert.True(m.ConsultarDetalleSuspensionPorEstado(new ParamFilter { Empresa = 123, Numero = "", EstadoHoras = "P" }), m.MsgError);
             Assert.Equal((91, "Mora Solis Ana"), (m.ColsList.Single().Numero, m.ColsList.Single().NomCompleto));
 
             Assert.True(m.ConsultaSuspensionEncabezado(123, "A", "SU"), m.ColsList.FirstOrDefault()?.MsgError);

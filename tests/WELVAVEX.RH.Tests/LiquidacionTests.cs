@@ -137,7 +137,7 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.Listar(new ParamFilter { Empresa = 131, Numero = "2" }), m.MsgError);
             Assert.Equal((131, 2), (m.ColsList.Single().Empresa, m.ColsList.Single().Numero));
-            Assert.True(m.Listar(new ParamFilter { Empresa = 131, Empleado = 1 }), m.MsgError);
+            Assert.True(m.Listar(new ParamFilter { Empresa = 131, Empleado = 1, Numero = "" }), m.MsgError);
             Assert.Equal(new[] { 1, 2 }, m.ColsList.Select(l => l.Numero).OrderBy(n => n));
 
             Assert.True(m.Eliminar(), m.MsgError);

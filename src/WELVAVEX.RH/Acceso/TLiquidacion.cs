@@ -302,7 +302,7 @@ namespace WELVAVEX.RH
                 {
                     qr.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 }
-                if (pParam.Numero != null)
+                if (!String.IsNullOrEmpty(pParam.Numero))
                 {
                     if (Int32.Parse(pParam.Numero) > 0)
                     {

@@ -187,7 +187,7 @@ namespace WELVAVEX.RH
                 {
                     MyQuery.Where(new TField("A", "empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     MyQuery.Where(new TField("A", "numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }

@@ -229,7 +229,7 @@ namespace WELVAVEX.RH
                 {
                     _SelectTodo.Where(new TField("A", "Empleado"), OperadoresFiltros.eq, new TValue(pParam.Empleado));
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     _SelectTodo.Where(new TField("A", "Numero"), OperadoresFiltros.eq, new TValue(pParam.Numero));
                 }

@@ -298,7 +298,7 @@ namespace WELVAVEX.RH
                     _SQL.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
 
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     _SQL.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }
@@ -409,7 +409,7 @@ namespace WELVAVEX.RH
                     _SQL.Where(new TField("B", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
 
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     _SQL.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }

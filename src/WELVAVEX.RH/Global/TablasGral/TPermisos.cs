@@ -274,7 +274,7 @@ namespace WELVAVEX.RH
                 {
                     Query.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     Query.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }
@@ -363,7 +363,7 @@ namespace WELVAVEX.RH
                 {
                     Query.Where(new TField("B", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     Query.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }
@@ -450,7 +450,7 @@ namespace WELVAVEX.RH
                     queryPermisos.Where(new TField("B", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 }
 
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     queryPermisos.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }
@@ -499,7 +499,7 @@ namespace WELVAVEX.RH
                 {
                     queryAccionPeriodico.Where(new TField("B", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
                 }
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0)
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0)
                 {
                     queryAccionPeriodico.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }

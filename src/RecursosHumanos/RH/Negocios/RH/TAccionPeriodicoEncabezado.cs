@@ -291,7 +291,7 @@ namespace WELVAVEX.RH
                 qSelect.Where(new TField("A", "Empleado"), 0, new TValue(pParam.Empleado));
 
 
-                if (Int32.Parse(pParam.Numero) > 0)
+                if (!String.IsNullOrEmpty(pParam.Numero) && Int32.Parse(pParam.Numero) > 0)
                 {
                     qSelect.Where(new TField("A", "Numero"), 0, new TValue(pParam.Numero));
                 }

@@ -295,7 +295,7 @@ namespace WELVAVEX.RH
 
                 if (pParam.Empresa > 0) pQuery.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
                 if (pParam.Empleado > 0) pQuery.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0) pQuery.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0) pQuery.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 if (pParam.intTipo > 0) pQuery.Where(new TField("A", "Tipo"), OperadoresFiltros.Igual, new TValue(pParam.intTipo));
                 if (pParam.EstadoHoras != null && pParam.EstadoHoras.Length > 0) pQuery.Where(new TField("A", "Estado"), OperadoresFiltros.Igual, new TValue(pParam.EstadoHoras));
 
@@ -371,7 +371,7 @@ namespace WELVAVEX.RH
 
                 if (pParam.Empresa > 0) pQuery.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
                 if (pParam.Empleado > 0) pQuery.Where(new TField("B", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
-                if (pParam.Numero != null && int.Parse(pParam.Numero) > 0) pQuery.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
+                if (!string.IsNullOrEmpty(pParam.Numero) && int.Parse(pParam.Numero) > 0) pQuery.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 if (pParam.EstadoHoras != null && pParam.EstadoHoras.Length > 0) pQuery.Where(new TField("A", "Estado"), OperadoresFiltros.Igual, new TValue(pParam.EstadoHoras));
 
 
