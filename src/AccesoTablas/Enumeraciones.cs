@@ -9,7 +9,7 @@ namespace WELVAVEX.AccesoTablas
         Igual = 0, eq = Igual, Equal = Igual, gvOP_Igual = Igual,
         Diferente = 1, Distinto = Diferente, ne = Diferente,
         gt = 2,
-        MayorIgual = 3, MayorOIgual = MayorIgual, Mayor_o_Igual = MayorIgual, Mayor_Igual = MayorIgual, GreaterEqual = MayorIgual,
+        MayorIgual = 3, Mayor_o_Igual = MayorIgual, Mayor_Igual = MayorIgual,
         MenorIgual = 4, Menor_o_Igual = MenorIgual, Menor_Igual = MenorIgual,
         Like = 5, LIke = Like, gvOP_Like = Like,
         In = 6, IN = In, @in = In,
