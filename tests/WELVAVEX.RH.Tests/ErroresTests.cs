@@ -6,7 +6,7 @@ using Xunit;
 namespace WELVAVEX.RH.Tests
 {
     /// <summary>
-    /// Los caminos de error en que descansan los trabajos.
+    /// Los caminos de error en que descansan los managers.
     /// </summary>
     public class ErroresTests
     {
