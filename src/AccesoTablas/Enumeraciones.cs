@@ -2,7 +2,7 @@ namespace WELVAVEX.AccesoTablas
 {
     /// <summary>
     /// Operadores de los filtros Where. Los nombres de una misma línea son alias del mismo
-    /// operador; Igual vale 0 porque los llamadores pasan un 0 literal.
+    /// operador.
     /// </summary>
     public enum OperadoresFiltros
     {

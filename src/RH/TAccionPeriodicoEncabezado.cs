@@ -44,9 +44,9 @@ namespace WELVAVEX.RH
                 qUpdate.SetValue("Info_Hasta", new TValue(String.Format("{0:yyyyMMdd}", this.Cols.Info_Hasta)));
                 qUpdate.SetValue("Usuario_Modifica", new TValue(this.Cols.Usuario_Modifica));
                 qUpdate.SetValue("Usuario_Fecha_Actualiza", new TGetDate());
-                qUpdate.Where(new TField("Empresa"), 0, new TValue(this.Cols.Empresa));
-                qUpdate.Where(new TField("Empleado"), 0, new TValue(this.Cols.Empleado));
-                qUpdate.Where(new TField("Numero"), 0, new TValue(this.Cols.Numero));
+                qUpdate.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(this.Cols.Empresa));
+                qUpdate.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(this.Cols.Empleado));
+                qUpdate.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(this.Cols.Numero));
 
                 if (!qUpdate.Execute())
                 {
@@ -75,9 +75,9 @@ namespace WELVAVEX.RH
                 qUpdate.SetValue("Estado", new TValue(this.Cols.Estado));
                 qUpdate.SetValue("Usuario_Modifica", new TValue(this.Cols.Usuario_Modifica));
                 qUpdate.SetValue("Usuario_Fecha_Actualiza", new TGetDate());
-                qUpdate.Where(new TField("Empresa"), 0, new TValue(this.Cols.Empresa));
-                qUpdate.Where(new TField("Empleado"), 0, new TValue(this.Cols.Empleado));
-                qUpdate.Where(new TField("Numero"), 0, new TValue(this.Cols.Numero));
+                qUpdate.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(this.Cols.Empresa));
+                qUpdate.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(this.Cols.Empleado));
+                qUpdate.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(this.Cols.Numero));
 
                 if (!qUpdate.Execute())
                 {
@@ -106,9 +106,9 @@ namespace WELVAVEX.RH
                 qUpdate.SetValue("Estado", new TValue(this.Cols.Estado));
                 qUpdate.SetValue("Usuario_Modifica", new TValue(this.Cols.Usuario_Modifica));
                 qUpdate.SetValue("Usuario_Fecha_Actualiza", new TGetDate());
-                qUpdate.Where(new TField("Empresa"), 0, new TValue(this.Cols.Empresa));
-                qUpdate.Where(new TField("Empleado"), 0, new TValue(this.Cols.Empleado));
-                qUpdate.Where(new TField("Numero"), 0, new TValue(this.Cols.Numero));
+                qUpdate.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(this.Cols.Empresa));
+                qUpdate.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(this.Cols.Empleado));
+                qUpdate.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(this.Cols.Numero));
 
                 if (!qUpdate.Execute())
                 {
@@ -134,9 +134,9 @@ namespace WELVAVEX.RH
                 var qDelete = new TDelete(this._Transaccion.Conexion);
                 qDelete.Table = "RH_AccionPeriodicoEncabezado";
 
-                qDelete.Where(new TField("Empresa"), 0, new TValue(this.Cols.Empresa));
-                qDelete.Where(new TField("Empleado"), 0, new TValue(this.Cols.Empleado));
-                qDelete.Where(new TField("Numero"), 0, new TValue(this.Cols.Numero));
+                qDelete.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(this.Cols.Empresa));
+                qDelete.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(this.Cols.Empleado));
+                qDelete.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(this.Cols.Numero));
 
                 if (!qDelete.Execute())
                 {
@@ -180,9 +180,9 @@ namespace WELVAVEX.RH
                 qSelect.Selected(new TField("A", "Usuario_Modifica"));
                 qSelect.Selected(new TField("A", "Usuario_Fecha_Actualiza"));
                 qSelect.From(new TFrom("RH_AccionPeriodicoEncabezado", "A"));
-                qSelect.Where(new TField("A", "Empresa"), 0, new TValue(this.Cols.Empresa));
-                qSelect.Where(new TField("A", "Empleado"), 0, new TValue(this.Cols.Empleado));
-                qSelect.Where(new TField("A", "Numero"), 0, new TValue(this.Cols.Numero));
+                qSelect.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(this.Cols.Empresa));
+                qSelect.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(this.Cols.Empleado));
+                qSelect.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(this.Cols.Numero));
 
                 if (qSelect.Open())
                 {
@@ -287,17 +287,17 @@ namespace WELVAVEX.RH
                 qSelect.Selected(new TField("A", "Usuario_Modifica"));
                 qSelect.Selected(new TField("A", "Usuario_Fecha_Actualiza"));
                 qSelect.From(new TFrom("RH_AccionPeriodicoEncabezado", "A"));
-                qSelect.Where(new TField("A", "Empresa"), 0, new TValue(pParam.Empresa));
-                qSelect.Where(new TField("A", "Empleado"), 0, new TValue(pParam.Empleado));
+                qSelect.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(pParam.Empresa));
+                qSelect.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(pParam.Empleado));
 
 
                 if (!String.IsNullOrEmpty(pParam.Numero) && Int32.Parse(pParam.Numero) > 0)
                 {
-                    qSelect.Where(new TField("A", "Numero"), 0, new TValue(pParam.Numero));
+                    qSelect.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(pParam.Numero));
                 }
                 if (pParam.Tipo != null && pParam.Tipo != "")
                 {
-                    qSelect.Where(new TField("A", "TipoAccion"), 0, new TValue(pParam.Tipo));
+                    qSelect.Where(new TField("A", "TipoAccion"), OperadoresFiltros.Igual, new TValue(pParam.Tipo));
                 }
 
                 qSelect.OrdenBy(new TField("A", "Fecha"), TipoOrden.Asc);
@@ -357,9 +357,9 @@ namespace WELVAVEX.RH
                 qSelect.Selected(new TField("A", "Info_Desde"));
                 qSelect.Selected(new TField("A", "Info_Hasta"));
                 qSelect.From(new TFrom("RH_AccionPeriodicoEncabezado", "A"));
-                qSelect.Where(new TField("A", "Empresa"), 0, new TValue(Empresa));
+                qSelect.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(Empresa));
                 qSelect.Where(new TField("A", "Empleado"), OperadoresFiltros.IsNull, null);
-                qSelect.Where(new TField("A", "Numero"), 0, new TValue(Numero));
+                qSelect.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(Numero));
 
                 qAccionPersonal.Selected(new TField("A", "Empresa"));
                 qAccionPersonal.Selected(new TField("A", "Empleado"));
@@ -379,9 +379,9 @@ namespace WELVAVEX.RH
                 qAccionPersonal.Selected(new TValue(new DateTime(1900, 1, 1)));
                 qAccionPersonal.Selected(new TValue(new DateTime(1900, 1, 1)));
                 qAccionPersonal.From(new TFrom("RH_AccionPersonal", "A"));
-                qAccionPersonal.Where(new TField("A", "Empresa"), 0, new TValue(Empresa));
+                qAccionPersonal.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(Empresa));
                 qAccionPersonal.Where(new TField("A", "Empleado"), OperadoresFiltros.IsNull, null);
-                qAccionPersonal.Where(new TField("A", "Numero"), 0, new TValue(Numero));
+                qAccionPersonal.Where(new TField("A", "Numero"), OperadoresFiltros.Igual, new TValue(Numero));
 
                 qUnion.AddSql(qSelect);
                 qUnion.AddSql(qAccionPersonal);
