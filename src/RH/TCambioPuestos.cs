@@ -234,9 +234,9 @@ namespace WELVAVEX.RH
             ColsList = new List<TRegCambioPuestos>();
             foreach (DataRow Item in _Data.Tables[0].Rows)
             {
-                TRegCambioPuestos rCategoria = new TRegCambioPuestos();
-                rCategoria = Record_Col(Item);
-                ColsList.Add(rCategoria);
+                TRegCambioPuestos Col = new TRegCambioPuestos();
+                Col = Record_Col(Item);
+                ColsList.Add(Col);
             }
         }
 

@@ -224,9 +224,9 @@ namespace WELVAVEX.RH
             ColsList = new List<TRegCargaAumentoExcel>();
             foreach (DataRow Item in _Data.Tables[0].Rows)
             {
-                TRegCargaAumentoExcel rCategoria = new TRegCargaAumentoExcel();
-                rCategoria = Record_Col(Item);
-                ColsList.Add(rCategoria);
+                TRegCargaAumentoExcel Col = new TRegCargaAumentoExcel();
+                Col = Record_Col(Item);
+                ColsList.Add(Col);
             }
         }
 

@@ -197,9 +197,9 @@ namespace WELVAVEX.RH
             ColsList = new List<TRegHijos>();
             foreach (DataRow item in _Data.Tables[0].Rows)
             {
-                TRegHijos ColsTipoDocu = new TRegHijos();
-                ColsTipoDocu = Record_Col(item);
-                ColsList.Add(ColsTipoDocu);
+                TRegHijos Col = new TRegHijos();
+                Col = Record_Col(item);
+                ColsList.Add(Col);
             }
         }
         private void Record_Load()

@@ -347,7 +347,7 @@ namespace WELVAVEX.RH
 
         public bool LiquidarEmpleado(int Empresa, int Empleado, string NombreEmpleado, DateTime Fecha, bool ListaNegra, string UsuarioId)
         {
-            bool eEliminacion = false;
+            bool bExec = false;
 
             try
             {
@@ -376,12 +376,12 @@ namespace WELVAVEX.RH
 
                     Numero = spData.Data.Rows[0].Field<int>(0);
 
-                    eEliminacion = true;
+                    bExec = true;
                 }
                 else
                 {
                     MsgError = spData.MSG_Error;
-                    eEliminacion = false;
+                    bExec = false;
                 }
 
                 this.Cols.Numero = Numero;
@@ -389,10 +389,10 @@ namespace WELVAVEX.RH
             catch (Exception ex)
             {
                 MsgError = ex.Message;
-                eEliminacion = false;
+                bExec = false;
             }
 
-            return eEliminacion;
+            return bExec;
         }
         #endregion
 

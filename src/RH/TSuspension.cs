@@ -35,29 +35,29 @@ namespace WELVAVEX.RH
 
                 bool Actualizado = true;
 
-                TUpdate pQueryTableroControl = new TUpdate(_Transaccion.Conexion);
+                TUpdate pQuerySuspension = new TUpdate(_Transaccion.Conexion);
 
-                pQueryTableroControl.Table = "RH_Suspencion";
-                pQueryTableroControl.SetValue("Desde", new TValue(Cols.Desde));
-                pQueryTableroControl.SetValue("Hasta", new TValue(Cols.Hasta));
-                pQueryTableroControl.SetValue("DiasAAplicar", new TValue(Cols.DiasAAplicar));
-                pQueryTableroControl.SetValue("DiasSaldo", new TValue(Cols.DiasSaldo));
-                pQueryTableroControl.SetValue("Estado", new TValue(Cols.Estado));
-                pQueryTableroControl.SetValue("Motivo", new TValue(Cols.Motivo));
-                pQueryTableroControl.SetValue("idDetalleAP", new TValue(Cols.idDetalleAP));
-                pQueryTableroControl.SetValue("Info_Desde", new TValue(Cols.Info_Desde));
-                pQueryTableroControl.SetValue("Info_Hasta", new TValue(Cols.Info_Hasta));
-                pQueryTableroControl.SetValue("Usuario_Modifica", new TValue(Cols.Usuario_Modifica));
-                pQueryTableroControl.SetValue("Usuario_Fecha_Actualiza", new TGetDate());
+                pQuerySuspension.Table = "RH_Suspencion";
+                pQuerySuspension.SetValue("Desde", new TValue(Cols.Desde));
+                pQuerySuspension.SetValue("Hasta", new TValue(Cols.Hasta));
+                pQuerySuspension.SetValue("DiasAAplicar", new TValue(Cols.DiasAAplicar));
+                pQuerySuspension.SetValue("DiasSaldo", new TValue(Cols.DiasSaldo));
+                pQuerySuspension.SetValue("Estado", new TValue(Cols.Estado));
+                pQuerySuspension.SetValue("Motivo", new TValue(Cols.Motivo));
+                pQuerySuspension.SetValue("idDetalleAP", new TValue(Cols.idDetalleAP));
+                pQuerySuspension.SetValue("Info_Desde", new TValue(Cols.Info_Desde));
+                pQuerySuspension.SetValue("Info_Hasta", new TValue(Cols.Info_Hasta));
+                pQuerySuspension.SetValue("Usuario_Modifica", new TValue(Cols.Usuario_Modifica));
+                pQuerySuspension.SetValue("Usuario_Fecha_Actualiza", new TGetDate());
 
-                pQueryTableroControl.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
-                pQueryTableroControl.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
-                pQueryTableroControl.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(Cols.Numero));
+                pQuerySuspension.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
+                pQuerySuspension.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
+                pQuerySuspension.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(Cols.Numero));
 
-                if (!pQueryTableroControl.Execute())
+                if (!pQuerySuspension.Execute())
                 {
-                    Save_Msg(this, pQueryTableroControl.MSG_Error, "Modificar");
-                    MsgError = pQueryTableroControl.MSG_Error;
+                    Save_Msg(this, pQuerySuspension.MSG_Error, "Modificar");
+                    MsgError = pQuerySuspension.MSG_Error;
                     Actualizado = false;
                 }
 
@@ -77,21 +77,21 @@ namespace WELVAVEX.RH
 
                 bool Actualizado = true;
 
-                TUpdate pQueryTableroControl = new TUpdate(_Transaccion.Conexion);
+                TUpdate pQuerySuspension = new TUpdate(_Transaccion.Conexion);
 
-                pQueryTableroControl.Table = "RH_Suspencion";
-                pQueryTableroControl.SetValue("Estado", new TValue(Cols.Estado));
-                pQueryTableroControl.SetValue("Usuario_Modifica", new TValue(Cols.Usuario_Modifica));
-                pQueryTableroControl.SetValue("Usuario_Fecha_Actualiza", new TGetDate());
+                pQuerySuspension.Table = "RH_Suspencion";
+                pQuerySuspension.SetValue("Estado", new TValue(Cols.Estado));
+                pQuerySuspension.SetValue("Usuario_Modifica", new TValue(Cols.Usuario_Modifica));
+                pQuerySuspension.SetValue("Usuario_Fecha_Actualiza", new TGetDate());
 
-                pQueryTableroControl.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
-                pQueryTableroControl.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
-                pQueryTableroControl.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(Cols.Numero));
+                pQuerySuspension.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
+                pQuerySuspension.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
+                pQuerySuspension.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(Cols.Numero));
 
-                if (!pQueryTableroControl.Execute())
+                if (!pQuerySuspension.Execute())
                 {
-                    Save_Msg(this, pQueryTableroControl.MSG_Error, "Modificar");
-                    MsgError = pQueryTableroControl.MSG_Error;
+                    Save_Msg(this, pQuerySuspension.MSG_Error, "Modificar");
+                    MsgError = pQuerySuspension.MSG_Error;
                     Actualizado = false;
                 }
 
@@ -112,17 +112,17 @@ namespace WELVAVEX.RH
 
                 bool Actualizado = true;
 
-                TDelete pQueryTableroControl = new TDelete(_Transaccion.Conexion);
+                TDelete pQuerySuspension = new TDelete(_Transaccion.Conexion);
 
-                pQueryTableroControl.Table = "RH_Suspencion";
-                pQueryTableroControl.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
-                pQueryTableroControl.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
-                pQueryTableroControl.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(Cols.Numero));
+                pQuerySuspension.Table = "RH_Suspencion";
+                pQuerySuspension.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
+                pQuerySuspension.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
+                pQuerySuspension.Where(new TField("Numero"), OperadoresFiltros.Igual, new TValue(Cols.Numero));
 
-                if (!pQueryTableroControl.Execute())
+                if (!pQuerySuspension.Execute())
                 {
-                    Save_Msg(this, pQueryTableroControl.MSG_Error, "Eliminar");
-                    MsgError = pQueryTableroControl.MSG_Error;
+                    Save_Msg(this, pQuerySuspension.MSG_Error, "Eliminar");
+                    MsgError = pQuerySuspension.MSG_Error;
                     Actualizado = false;
                 }
 
@@ -143,18 +143,18 @@ namespace WELVAVEX.RH
 
                 bool Actualizado = true;
 
-                TDelete pQueryTableroControl = new TDelete(_Transaccion.Conexion);
+                TDelete pQuerySuspension = new TDelete(_Transaccion.Conexion);
 
-                pQueryTableroControl.Table = "RH_Suspencion";
-                pQueryTableroControl.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Empresa));
-                pQueryTableroControl.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Empleado));
-                pQueryTableroControl.Where(new TField("Estado"), OperadoresFiltros.Igual, new TValue( "A"));
-                pQueryTableroControl.Where(new TField("idDetalleAP"), OperadoresFiltros.In, new TConjunto(listaIdDetalle ));
+                pQuerySuspension.Table = "RH_Suspencion";
+                pQuerySuspension.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Empresa));
+                pQuerySuspension.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Empleado));
+                pQuerySuspension.Where(new TField("Estado"), OperadoresFiltros.Igual, new TValue( "A"));
+                pQuerySuspension.Where(new TField("idDetalleAP"), OperadoresFiltros.In, new TConjunto(listaIdDetalle ));
 
-                if (!pQueryTableroControl.Execute())
+                if (!pQuerySuspension.Execute())
                 {
-                    Save_Msg(this, pQueryTableroControl.MSG_Error, "Eliminar_PorListaIdDetalle");
-                    MsgError = pQueryTableroControl.MSG_Error;
+                    Save_Msg(this, pQuerySuspension.MSG_Error, "Eliminar_PorListaIdDetalle");
+                    MsgError = pQuerySuspension.MSG_Error;
                     Actualizado = false;
                 }
 
@@ -233,29 +233,29 @@ namespace WELVAVEX.RH
 
                 bool Actualizado = true;
 
-                TInsert pQueryTableroControl = new TInsert(_Transaccion.Conexion);
+                TInsert pQuerySuspension = new TInsert(_Transaccion.Conexion);
 
-                pQueryTableroControl.Table = "RH_Suspencion";
-                pQueryTableroControl.Into("Empresa", new TValue(Cols.Empresa));
-                pQueryTableroControl.Into("Empleado", new TValue(Cols.Empleado));
-                pQueryTableroControl.Into("Numero", new TValue(Cols.Numero));
-                pQueryTableroControl.Into("Desde", new TValue(Cols.Desde));
-                pQueryTableroControl.Into("Hasta", new TValue(Cols.Hasta));
-                pQueryTableroControl.Into("DiasAAplicar", new TValue(Cols.DiasAAplicar));
-                pQueryTableroControl.Into("DiasSaldo", new TValue(Cols.DiasSaldo));
-                pQueryTableroControl.Into("Motivo", new TValue(Cols.Motivo));
-                pQueryTableroControl.Into("Estado", new TValue(Cols.Estado));
-                pQueryTableroControl.Into("idDetalleAP", new TValue(Cols.idDetalleAP));
-                pQueryTableroControl.Into("Info_Desde", new TValue(Cols.Info_Desde));
-                pQueryTableroControl.Into("Info_Hasta", new TValue(Cols.Info_Hasta));
-                pQueryTableroControl.Into("Usuario_Modifica", new TValue(Cols.Usuario_Modifica));
-                pQueryTableroControl.Into("Usuario_Fecha_Actualiza", new TGetDate());
+                pQuerySuspension.Table = "RH_Suspencion";
+                pQuerySuspension.Into("Empresa", new TValue(Cols.Empresa));
+                pQuerySuspension.Into("Empleado", new TValue(Cols.Empleado));
+                pQuerySuspension.Into("Numero", new TValue(Cols.Numero));
+                pQuerySuspension.Into("Desde", new TValue(Cols.Desde));
+                pQuerySuspension.Into("Hasta", new TValue(Cols.Hasta));
+                pQuerySuspension.Into("DiasAAplicar", new TValue(Cols.DiasAAplicar));
+                pQuerySuspension.Into("DiasSaldo", new TValue(Cols.DiasSaldo));
+                pQuerySuspension.Into("Motivo", new TValue(Cols.Motivo));
+                pQuerySuspension.Into("Estado", new TValue(Cols.Estado));
+                pQuerySuspension.Into("idDetalleAP", new TValue(Cols.idDetalleAP));
+                pQuerySuspension.Into("Info_Desde", new TValue(Cols.Info_Desde));
+                pQuerySuspension.Into("Info_Hasta", new TValue(Cols.Info_Hasta));
+                pQuerySuspension.Into("Usuario_Modifica", new TValue(Cols.Usuario_Modifica));
+                pQuerySuspension.Into("Usuario_Fecha_Actualiza", new TGetDate());
 
 
-                if (!pQueryTableroControl.Execute())
+                if (!pQuerySuspension.Execute())
                 {
-                    Save_Msg(this, pQueryTableroControl.MSG_Error, "Guardar");
-                    MsgError = pQueryTableroControl.MSG_Error;
+                    Save_Msg(this, pQuerySuspension.MSG_Error, "Guardar");
+                    MsgError = pQuerySuspension.MSG_Error;
                     Actualizado = false;
                 }
 

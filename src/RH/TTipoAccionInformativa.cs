@@ -222,9 +222,9 @@ namespace WELVAVEX.RH
             
             foreach (DataRow rw in _Data.Tables[0].Rows)
             {
-                TRegTipoAccionInformativa Cols = new TRegTipoAccionInformativa();
-                Cols = Record_Col(rw);
-                ColsList.Add(Cols);
+                TRegTipoAccionInformativa Col = new TRegTipoAccionInformativa();
+                Col = Record_Col(rw);
+                ColsList.Add(Col);
             }
         }
 

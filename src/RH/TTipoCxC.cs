@@ -252,9 +252,9 @@ namespace WELVAVEX.RH
             
             foreach (DataRow rw in _Data.Tables[0].Rows)
             {
-                TRegTipoCxC Cols = new TRegTipoCxC();
-                Cols = Record_Col(rw);
-                ColsList.Add(Cols);
+                TRegTipoCxC Col = new TRegTipoCxC();
+                Col = Record_Col(rw);
+                ColsList.Add(Col);
             }
         }
 

@@ -80,18 +80,18 @@ namespace WELVAVEX.RH
             {
                 bool ok = true;
 
-                TDelete oDelet = new TDelete(_Transaccion.Conexion)
+                TDelete oDelete = new TDelete(_Transaccion.Conexion)
                 {
                     Table = "RH_Tipo_Documentos"
                 };
 
-                oDelet.Where(new TField("Id"), OperadoresFiltros.gvOP_Igual, new TValue(Cols.Id));
-                oDelet.Where(new TField("Empresa"), OperadoresFiltros.gvOP_Igual, new TValue(Cols.Empresa));
+                oDelete.Where(new TField("Id"), OperadoresFiltros.gvOP_Igual, new TValue(Cols.Id));
+                oDelete.Where(new TField("Empresa"), OperadoresFiltros.gvOP_Igual, new TValue(Cols.Empresa));
 
-                if (!oDelet.Execute())
+                if (!oDelete.Execute())
                 {
-                    Metodos.Save_Msg(this,oDelet.MSG_Error,"Eliminar");
-                    MsgError = oDelet.MSG_Error;
+                    Metodos.Save_Msg(this,oDelete.MSG_Error,"Eliminar");
+                    MsgError = oDelete.MSG_Error;
                     ok = false;
                 }
 

@@ -85,17 +85,17 @@ namespace WELVAVEX.RH
             {
                 bool ok = true;
 
-                TDelete oDelet = new TDelete(_Transaccion.Conexion)
+                TDelete oDelete = new TDelete(_Transaccion.Conexion)
                 {
                     Table = "RH_TipoIncapacidad"
                 };
 
-                oDelet.Where(new TField("id"), OperadoresFiltros.gvOP_Igual, new TValue(Cols.id));
+                oDelete.Where(new TField("id"), OperadoresFiltros.gvOP_Igual, new TValue(Cols.id));
 
-                if (!oDelet.Execute())
+                if (!oDelete.Execute())
                 {
-                    Metodos.Save_Msg(this,oDelet.MSG_Error,"Eliminar");
-                    MsgError = oDelet.MSG_Error;
+                    Metodos.Save_Msg(this,oDelete.MSG_Error,"Eliminar");
+                    MsgError = oDelete.MSG_Error;
                     ok = false;
                 }
 
