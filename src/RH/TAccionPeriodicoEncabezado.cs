@@ -158,7 +158,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                TRegCategoria miRegistro = new TRegCategoria();
                 var qSelect = new TQuery(this._Transaccion.Conexion);
                 qSelect.Selected(new TField("A", "Empresa"));
                 qSelect.Selected(new TField("A", "Empleado"));
@@ -265,7 +264,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                List<TRegCategoria> Lista = new List<TRegCategoria>();
                 var qSelect = new TQuery(this._Transaccion.Conexion);
                 qSelect.Selected(new TField("A", "Empresa"));
                 qSelect.Selected(new TField("A", "Empleado"));

@@ -49,7 +49,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                TRegAreas vCol = new TRegAreas();
                 TQuery vQuery = new TQuery(_Transaccion.Conexion);
                 vQuery.Selected(new TField("A", "Empresa"));
                 vQuery.Selected(new TField("A", "Empleado"));
@@ -100,7 +99,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                List<TRegAreas> vList = new List<TRegAreas>();
                 TQuery vQuery = new TQuery(_Transaccion.Conexion);
                 vQuery.Selected(new TField("A", "Empresa"));
                 vQuery.Selected(new TField("A", "Empleado"));

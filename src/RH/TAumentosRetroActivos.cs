@@ -151,7 +151,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                TRegAumentosRetroactivos vCol = new TRegAumentosRetroactivos();
                 TQuery vQuery = new TQuery(_Transaccion.Conexion);
                 vQuery.Selected(new TField("A", "Empresa"));
                 vQuery.Selected(new TField("A", "TipoPlanillaAplica"));
@@ -248,7 +247,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                List<TRegAumentosRetroactivos> vList = new List<TRegAumentosRetroactivos>();
                 TQuery vQuery = new TQuery(_Transaccion.Conexion);
                 vQuery.Selected(new TField("A", "Empresa"));
                 vQuery.Selected(new TField("A", "TipoPlanillaAplica"));

@@ -94,7 +94,6 @@ namespace WELVAVEX.RH
 
             try
             {
-                TRegCambioPuestos rCategoria = new TRegCambioPuestos();
                 TQuery tQuery = new TQuery(_Transaccion.Conexion);
                 tQuery.Selected(new TField("A", "Empresa"));
 				tQuery.Selected(new TField("A", "Empleado"));
@@ -150,7 +149,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                List<TRegCambioPuestos> rCategoria = new List<TRegCambioPuestos>();
                 TQuery tQuery = new TQuery(_Transaccion.Conexion);
                 tQuery.Selected(new TField("A", "Empresa"));
 				tQuery.Selected(new TField("A", "Empleado"));

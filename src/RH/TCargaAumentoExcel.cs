@@ -125,7 +125,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                List<TRegCargaAumentoExcel> rCategoria = new List<TRegCargaAumentoExcel>();
                 TQuery tQuery = new TQuery(_Transaccion.Conexion);
                 TCase tCase = new TCase(new TField("A", "Estado"), new TValue("Aplicado"), "EstadoDesc");
                     tCase.AddWhen(new TValue(0), new TValue("Generado"));

@@ -21,7 +21,6 @@ namespace WELVAVEX.RH
         {
             try
             {            
-                List<TRegCargaAumentoExcelDetalle> Lista = new List<TRegCargaAumentoExcelDetalle>();
                 TQuery Query = new TQuery(this._Transaccion.Conexion);
                 Query.Selected(new TField("A", "Empresa"));
                 Query.Selected(new TField("A", "ID"));

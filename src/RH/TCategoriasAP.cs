@@ -116,7 +116,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                TRegCategoriasAP Tabla = new TRegCategoriasAP();
                 TQuery Query = new TQuery(this._Transaccion.Conexion);
                 Query.Selected(new TField("A", "Empresa"));
                 Query.Selected(new TField("A", "Empleado"));
@@ -165,7 +164,6 @@ namespace WELVAVEX.RH
         {
             try
             {            
-                List<TRegTipoJornada> Lista = new List<TRegTipoJornada>();
                 TQuery Query = new TQuery(this._Transaccion.Conexion);
                 Query.Selected(new TField("A", "Empresa"));
                 Query.Selected(new TField("A", "Empleado"));

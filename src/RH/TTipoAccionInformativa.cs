@@ -24,7 +24,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                TRegPais Pais = new TRegPais();
                 TQuery Query = new TQuery(_Transaccion.Conexion);
                 Query.Selected(new TField("A", "id"));
                 Query.Selected(new TField("A", "nombre"));
@@ -64,7 +63,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                List<TRegTipoAccionInformativa> RegList = new List<TRegTipoAccionInformativa>();
                 TQuery Query = new TQuery(_Transaccion.Conexion);
                 Query.Selected(new TField("A", "id"));
                 Query.Selected(new TField("A", "nombre"));

@@ -283,7 +283,6 @@ namespace WELVAVEX.RH
         public int GetNext_Identity(int Empresa)
         {
             int cont = -1;
-            TRegTipoCxC Tipo = new TRegTipoCxC();
             TQuery Que = new TQuery(_Transaccion.Conexion);
             Que.Selected(new TMax(new TField("A", "id"), "Maximo"));
             Que.From(new TFrom("RH_TipoCxc", "A", true));

@@ -312,7 +312,6 @@ namespace WELVAVEX.RH
         public short GetNext_Identity(int Empresa)
         {
             short Result = -1;
-            TRegTipoDocumentos item = new TRegTipoDocumentos();
             TQuery qry = new TQuery(_Transaccion.Conexion);
 
             qry.Selected(new TMax(new TField("A", "Id"), "Maximo"));

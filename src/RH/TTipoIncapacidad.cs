@@ -119,7 +119,6 @@ namespace WELVAVEX.RH
         {
             try
             {
-                TRegPais item = new TRegPais();
 
                 TQuery qry = new TQuery(_Transaccion.Conexion);
 

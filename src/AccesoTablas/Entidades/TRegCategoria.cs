@@ -1,6 +1,0 @@
-namespace WELVAVEX.AccesoTablas
-{
-    public class TRegCategoria
-    {
-    }
-}
