@@ -28,7 +28,7 @@ namespace WELVAVEX.RH
             {
 
                 Boolean _Respuesta = true;
-                TUpdate _Update = new TUpdate(_Transaccion.Conexion); ;
+                TUpdate _Update = new TUpdate(_Transaccion.Conexion);
 
                 _Update.Table = "RH_AccionPeriodicoDetalle";
                 _Update.SetValue("Estado", new TValue(Cols.Estado));
@@ -64,7 +64,7 @@ namespace WELVAVEX.RH
             {
 
                 Boolean _Respuesta = true;
-                TUpdate _Update = new TUpdate(_Transaccion.Conexion); ;
+                TUpdate _Update = new TUpdate(_Transaccion.Conexion);
 
                 _Update.Table = "RH_AccionPeriodicoDetalle";
                 _Update.SetValue("Estado", new TValue(Cols.Estado));

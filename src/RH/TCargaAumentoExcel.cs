@@ -96,7 +96,7 @@ namespace WELVAVEX.RH
             TCargaAumentoExcelDetalle rDetalle = new TCargaAumentoExcelDetalle(_Transaccion.Conexion);
             try {
                 bool lResult = true;
-                bool Datos_Detalle = rDetalle.ListarDetalle(new ParamFilter {Empresa = Cols.Empresa, Id = Cols.Id });
+                rDetalle.ListarDetalle(new ParamFilter {Empresa = Cols.Empresa, Id = Cols.Id });
                 TDelete tDelete = new TDelete(_Transaccion.Conexion);
                 tDelete.Table = "RH_CargaAumento_Excel";
                 tDelete.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));

@@ -310,7 +310,7 @@ namespace WELVAVEX.RH
                 {
                     _SQL.Where(new TField("A", "Estado"), OperadoresFiltros.Igual, new TValue(pParam.EstadoHoras));
                 }
-                if (pParam.Fecha != null && pParam.Fecha > DateTime.Parse("1900/01/01"))
+                if (pParam.Fecha > DateTime.Parse("1900/01/01"))
                 {
                     _SQL.Where(new TValue(string.Format("{0:yyyyMMdd}", pParam.Fecha)), OperadoresFiltros.Mayor_o_Igual, new TField("A","Desde"));
                     _SQL.Where(new TValue(string.Format("{0:yyyyMMdd}", pParam.Fecha)), OperadoresFiltros.Menor_o_Igual, new TField("A","Hasta"));
@@ -418,7 +418,7 @@ namespace WELVAVEX.RH
                 {
                     _SQL.Where(new TField("A", "Estado"), OperadoresFiltros.Igual, new TValue(pParam.EstadoHoras));
                 }
-                if (pParam.Fecha != null && pParam.Fecha > DateTime.Parse("1900/01/01"))
+                if (pParam.Fecha > DateTime.Parse("1900/01/01"))
                 {
                     _SQL.Where(new TValue(string.Format("{0:yyyyMMdd}", pParam.Fecha)), OperadoresFiltros.Mayor_o_Igual, new TField("A", "Desde"));
                     _SQL.Where(new TValue(string.Format("{0:yyyyMMdd}", pParam.Fecha)), OperadoresFiltros.Menor_o_Igual, new TField("A", "Hasta"));

@@ -226,7 +226,7 @@ namespace WELVAVEX.RH
 
         void Record_Load_List() {
             ColsList = new List<WELVAVEX.AccesoTablas.TRegTraslado>();
-            ColsList.AddRange((from DataRow item in _Data.Tables[0].AsEnumerable()
+            ColsList.AddRange((from item in _Data.Tables[0].AsEnumerable()
                                select Record_Col(item)));
         }
         void Record_Load() {
