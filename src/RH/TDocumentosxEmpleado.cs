@@ -25,22 +25,22 @@ namespace WELVAVEX.RH
             try
             {
                 Boolean _Result = true;
-                TUpdate _SQl = new TUpdate(_Transaccion.Conexion);
-                _SQl.Table = "RH_DocumentosxEmpleado";
-                _SQl.SetValue("Documento_Estado", new TValue(Cols.Estado));               
-                _SQl.SetValue("Documento_Usuario_Inactiva", new TValue(Cols.Usuario_Inactiva));
-                _SQl.SetValue("Documento_Fecha_Inactiva", new TGetDate());                
-                _SQl.SetValue("Documento_Motivo_Anula", new TValue(Cols.Motivo_Anula));                 
+                TUpdate _SQL = new TUpdate(_Transaccion.Conexion);
+                _SQL.Table = "RH_DocumentosxEmpleado";
+                _SQL.SetValue("Documento_Estado", new TValue(Cols.Estado));               
+                _SQL.SetValue("Documento_Usuario_Inactiva", new TValue(Cols.Usuario_Inactiva));
+                _SQL.SetValue("Documento_Fecha_Inactiva", new TGetDate());                
+                _SQL.SetValue("Documento_Motivo_Anula", new TValue(Cols.Motivo_Anula));                 
                 
-                _SQl.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
-                _SQl.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
-                _SQl.Where(new TField("TipoDocumento_id"), OperadoresFiltros.Igual, new TValue(Cols.IdTipoDocumento));
-                _SQl.Where(new TField("Documento_Nombre"), OperadoresFiltros.Igual, new TValue(Cols.Nombre));
+                _SQL.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
+                _SQL.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
+                _SQL.Where(new TField("TipoDocumento_id"), OperadoresFiltros.Igual, new TValue(Cols.IdTipoDocumento));
+                _SQL.Where(new TField("Documento_Nombre"), OperadoresFiltros.Igual, new TValue(Cols.Nombre));
                 
-                if (!_SQl.Execute())
+                if (!_SQL.Execute())
                 {
-                    Metodos.Save_Msg(this, _SQl.MSG_Error, "Modificar");
-                    MsgError = _SQl.MSG_Error;
+                    Metodos.Save_Msg(this, _SQL.MSG_Error, "Modificar");
+                    MsgError = _SQL.MSG_Error;
                     _Result = false;
                 }
                 return _Result;
@@ -57,23 +57,23 @@ namespace WELVAVEX.RH
             try
             {
                 Boolean _Result = true;
-                TInsert _SQl = new TInsert(_Transaccion.Conexion);
-                _SQl.Table = "RH_DocumentosxEmpleado";
+                TInsert _SQL = new TInsert(_Transaccion.Conexion);
+                _SQL.Table = "RH_DocumentosxEmpleado";
                 
 
-                _SQl.Into("Empresa", new TValue(Cols.Empresa));
-                _SQl.Into("Empleado", new TValue(Cols.Empleado));
-                _SQl.Into("TipoDocumento_id", new TValue(Cols.IdTipoDocumento));
-                _SQl.Into("Documento_Nombre", new TValue(Cols.Nombre));                             
-                _SQl.Into("Documento_Descripcion", new TValue(Cols.Descripcion));
-                _SQl.Into("Documento_Fecha_Obtencion", new TValue(Cols.FechaObtencion));
-                _SQl.Into("Documento_Ubicacion", new TValue(Cols.Ubicacion));            
-                _SQl.Into("Documento_Usuario_Crea", new TValue(Cols.Usuario_Crea));                
+                _SQL.Into("Empresa", new TValue(Cols.Empresa));
+                _SQL.Into("Empleado", new TValue(Cols.Empleado));
+                _SQL.Into("TipoDocumento_id", new TValue(Cols.IdTipoDocumento));
+                _SQL.Into("Documento_Nombre", new TValue(Cols.Nombre));                             
+                _SQL.Into("Documento_Descripcion", new TValue(Cols.Descripcion));
+                _SQL.Into("Documento_Fecha_Obtencion", new TValue(Cols.FechaObtencion));
+                _SQL.Into("Documento_Ubicacion", new TValue(Cols.Ubicacion));            
+                _SQL.Into("Documento_Usuario_Crea", new TValue(Cols.Usuario_Crea));                
 
-                if (!_SQl.Execute())
+                if (!_SQL.Execute())
                 {
-                    Metodos.Save_Msg(this, _SQl.MSG_Error, "Guardar");
-                    MsgError = _SQl.MSG_Error;
+                    Metodos.Save_Msg(this, _SQL.MSG_Error, "Guardar");
+                    MsgError = _SQL.MSG_Error;
                     _Result = false;
                 }
                 return _Result;

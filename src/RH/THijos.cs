@@ -25,21 +25,21 @@ namespace WELVAVEX.RH
             try
             {
                 Boolean _Result = true;
-                TDelete _SQl = new TDelete(_Transaccion.Conexion);
-                _SQl.Table = "RH_Hijos";
+                TDelete _SQL = new TDelete(_Transaccion.Conexion);
+                _SQL.Table = "RH_Hijos";
                 
-                _SQl.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
-                _SQl.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
+                _SQL.Where(new TField("Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
+                _SQL.Where(new TField("Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
                 
                 if (Cols.Linea > -1)
                 {
-                    _SQl.Where(new TField("Linea"), OperadoresFiltros.Igual, new TValue(Cols.Linea));
+                    _SQL.Where(new TField("Linea"), OperadoresFiltros.Igual, new TValue(Cols.Linea));
                 }
 
-                if (!_SQl.Execute())
+                if (!_SQL.Execute())
                 {
-                    Metodos.Save_Msg(this, _SQl.MSG_Error, "Eliminar");
-                    MsgError = _SQl.MSG_Error;
+                    Metodos.Save_Msg(this, _SQL.MSG_Error, "Eliminar");
+                    MsgError = _SQL.MSG_Error;
                     _Result = false;
                 }
                 return _Result;
@@ -109,23 +109,23 @@ namespace WELVAVEX.RH
             try
             {
                 Boolean _Result = true;
-                TInsert _SQl = new TInsert(_Transaccion.Conexion);
-                _SQl.Table = "RH_Hijos";
+                TInsert _SQL = new TInsert(_Transaccion.Conexion);
+                _SQL.Table = "RH_Hijos";
 
-                _SQl.Into("Empresa", new TValue(Cols.Empresa));
-                _SQl.Into("Empleado", new TValue(Cols.Empleado));
-                _SQl.Into("Linea", new TValue(GetNext_Identity(Cols.Empresa, Cols.Empleado)));
+                _SQL.Into("Empresa", new TValue(Cols.Empresa));
+                _SQL.Into("Empleado", new TValue(Cols.Empleado));
+                _SQL.Into("Linea", new TValue(GetNext_Identity(Cols.Empresa, Cols.Empleado)));
 
-                _SQl.Into("Nombre", new TValue(Cols.Nombre));
-                _SQl.Into("Fec_Nacimiento", new TValue(Cols.Fec_Nacimiento));
-                _SQl.Into("Usuario", new TValue(Cols.Usuario));
-                _SQl.Into("Usuario_Modifica", new TValue(Cols.Usuario_Modifica));
-                _SQl.Into("Usuario_Fecha_Actualiza", new TGetDate());
+                _SQL.Into("Nombre", new TValue(Cols.Nombre));
+                _SQL.Into("Fec_Nacimiento", new TValue(Cols.Fec_Nacimiento));
+                _SQL.Into("Usuario", new TValue(Cols.Usuario));
+                _SQL.Into("Usuario_Modifica", new TValue(Cols.Usuario_Modifica));
+                _SQL.Into("Usuario_Fecha_Actualiza", new TGetDate());
                 
-                if (!_SQl.Execute())
+                if (!_SQL.Execute())
                 {
-                    Metodos.Save_Msg(this, _SQl.MSG_Error, "Guardar");
-                    MsgError = _SQl.MSG_Error;
+                    Metodos.Save_Msg(this, _SQL.MSG_Error, "Guardar");
+                    MsgError = _SQL.MSG_Error;
                     _Result = false;
                 }
                 return _Result;
