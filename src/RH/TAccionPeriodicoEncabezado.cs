@@ -197,7 +197,7 @@ namespace WELVAVEX.RH
                     }
 
                     WELVAVEX.Mensajes.Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                    this.MsgError = qSelect.MSG_Error;
+                    this.MsgError = "No se encontró el registro";
                     return false;
                 }
 

@@ -76,7 +76,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Mensajes.Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = vQuery.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

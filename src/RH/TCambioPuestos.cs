@@ -123,7 +123,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = tQuery.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
 

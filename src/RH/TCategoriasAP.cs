@@ -141,7 +141,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Mensajes.Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        this.MsgError = Query.MSG_Error;
+                        this.MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

@@ -111,7 +111,7 @@ namespace WELVAVEX.RH
                         return true;
                     }
                     Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                    MsgError = Query.MSG_Error;
+                    MsgError = "No se encontró el registro";
                     return false;
                 }
                 else

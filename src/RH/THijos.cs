@@ -84,7 +84,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = _SQL.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

@@ -205,7 +205,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = _sql.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

@@ -177,7 +177,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = qr.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

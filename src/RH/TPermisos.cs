@@ -153,7 +153,7 @@ namespace WELVAVEX.RH
                 else
                 {
                     Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                    this.MsgError = Query.MSG_Error;
+                    this.MsgError = "No se encontró el registro";
                     return false;
                 }
                 else

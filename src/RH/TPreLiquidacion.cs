@@ -185,7 +185,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        this.MsgError = osql.MSG_Error;
+                        this.MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

@@ -157,7 +157,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = Consulta.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

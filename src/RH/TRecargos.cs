@@ -109,7 +109,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         WELVAVEX.Mensajes.Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = MyQuery.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

@@ -205,7 +205,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = pQrySuspension.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
 

@@ -43,7 +43,7 @@ namespace WELVAVEX.RH
                         return true;
                     }
                     Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                    MsgError = Query.MSG_Error;
+                    MsgError = "No se encontró el registro";
                     return false;
                 }
                 Metodos.Save_Msg(this, Query.MSG_Error, "ListKey");

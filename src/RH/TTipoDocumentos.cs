@@ -140,7 +140,7 @@ namespace WELVAVEX.RH
                     else
                     {
                         Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                        MsgError = qry.MSG_Error;
+                        MsgError = "No se encontró el registro";
                         return false;
                     }
                 }

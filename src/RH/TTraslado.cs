@@ -115,7 +115,7 @@ namespace WELVAVEX.RH
                         return true;
                     }
                     WELVAVEX.Mensajes.Metodos.Save_Msg(this, "No se encontró el registro", "ListKey");
-                    MsgError = sqlSelect.MSG_Error;
+                    MsgError = "No se encontró el registro";
                     return false;
                 }
                 WELVAVEX.Mensajes.Metodos.Save_Msg(this, sqlSelect.MSG_Error, "ListKey");

@@ -26,12 +26,26 @@ namespace WELVAVEX.RH.Tests
             {
                 var m = new TTipoCxC(Bd.Conexion) { Cols = new TRegTipoCxC { Empresa = 140, id = 1 } };
                 Assert.False(m.ListKey());
-                Assert.Equal("", m.MsgError);
                 Assert.Contains("TTipoCxC.ListKey: No se encontró el registro", Avisos.Lineas);
             }
             finally
             {
                 Trace.Listeners.Remove(Avisos);
+            }
+            // Cada manager, con una llave que no está en la base, dice por qué no encontró nada.
+            foreach (dynamic m in new TManagerTable[]
+            {
+                new TTipoDocumentos(Bd.Conexion), new TTipoIncapacidad(Bd.Conexion), new TTipoCxC(Bd.Conexion), new TTipoAccionInformativa(Bd.Conexion),
+                new THijos(Bd.Conexion), new TDocumentosxEmpleado(Bd.Conexion), new TCategoriasAP(Bd.Conexion), new TCambioPuestos(Bd.Conexion),
+                new TTraslado(Bd.Conexion), new TAumentos(Bd.Conexion), new TAumentosRetroActivos(Bd.Conexion), new TCese(Bd.Conexion),
+                new THorasNoLaboradas(Bd.Conexion), new TPermisos(Bd.Conexion), new TIncapacidad(Bd.Conexion), new TSuspension(Bd.Conexion),
+                new TAccionPeriodicoEncabezado(Bd.Conexion), new TPreLiquidacion(Bd.Conexion), new TPreLiquidacionCXC(Bd.Conexion),
+                new TPreLiquidacionSalario(Bd.Conexion), new TPreLiquidacionSalDevengados(Bd.Conexion), new TLiquidacion(Bd.Conexion), new TRecargos(Bd.Conexion)
+            })
+            {
+                bool Encontrado = m.ListKey();
+                string Nombre = m.GetType().Name;
+                Assert.Equal((Nombre, false, "No se encontró el registro"), (Nombre, Encontrado, (string)m.MsgError));
             }
         }
 
