@@ -386,17 +386,17 @@ namespace WELVAVEX.RH
         }
         private TRegAccionPeriodicoDetalle Record_Col(DataRow pItem)
         {
-            Cols = new TRegAccionPeriodicoDetalle();
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.Numero = pItem.Field<int>("Numero");
-            Cols.IdDetalle = pItem.Field<int>("idDetalle");
-            Cols.Estado = pItem.Field<string>("Estado");
-            Cols.Desde = pItem.Field<DateTime>("Desde");
-            Cols.Hasta = pItem.Field<DateTime>("Hasta");
-            Cols.DiasAAplicar = pItem.Field<decimal>("DiasAAplicar");
-            Cols.UltimoReg = pItem.Field<bool>("UltimoReg");
-            return Cols;
+            TRegAccionPeriodicoDetalle Col = new TRegAccionPeriodicoDetalle();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Numero = pItem.Field<int>("Numero");
+            Col.IdDetalle = pItem.Field<int>("idDetalle");
+            Col.Estado = pItem.Field<string>("Estado");
+            Col.Desde = pItem.Field<DateTime>("Desde");
+            Col.Hasta = pItem.Field<DateTime>("Hasta");
+            Col.DiasAAplicar = pItem.Field<decimal>("DiasAAplicar");
+            Col.UltimoReg = pItem.Field<bool>("UltimoReg");
+            return Col;
 
         }
         private int Next_Identity()

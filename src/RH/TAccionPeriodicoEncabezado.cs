@@ -491,27 +491,27 @@ namespace WELVAVEX.RH
 
         private TRegAccionPeriodicoEncabezado Record_Col(DataRow pItem)
         {
-            this.Cols = new TRegAccionPeriodicoEncabezado();            
-            this.Cols.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<int>("Empresa") : 0;
-            this.Cols.Empleado = pItem.Table.Columns.Contains("Empleado") ? pItem.Field<int?>("Empleado") ?? 0 : 0;
-            this.Cols.Numero = pItem.Table.Columns.Contains("Numero") ? pItem.Field<int>("Numero") : 0;
-            this.Cols.TipoAccion = pItem.Table.Columns.Contains("TipoAccion") ? pItem.Field<String>("TipoAccion") : "";
-            this.Cols.Fecha = pItem.Table.Columns.Contains("Fecha") ? pItem.Field<DateTime>("Fecha") : new DateTime(1900, 1, 1);
-            this.Cols.Comentario = pItem.Table.Columns.Contains("Comentario") ? pItem.Field<String>("Comentario") : "";
-            this.Cols.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<String>("Estado") : "";
-            this.Cols.Desde = pItem.Table.Columns.Contains("Desde") ? pItem.Field<DateTime>("Desde") : new DateTime(1900, 1, 1);
-            this.Cols.Hasta = pItem.Table.Columns.Contains("Hasta") ? pItem.Field<DateTime>("Hasta") : new DateTime(1900, 1, 1);
-            this.Cols.DiasAAplicar = pItem.Table.Columns.Contains("DiasAAplicar") ? pItem.Field<Decimal>("DiasAAplicar") : 0.0m;
-            this.Cols.DiasSaldo = pItem.Table.Columns.Contains("DiasSaldo") ? pItem.Field<Decimal>("DiasSaldo") : 0.0m;
-            this.Cols.Motivo = pItem.Table.Columns.Contains("Motivo") ? pItem.Field<String>("Motivo") : "";
-            this.Cols.CantPendienteVac = pItem.Table.Columns.Contains("CantPendienteVac") ? pItem.Field<Double>("CantPendienteVac") : 0.0;
-            this.Cols.Tipo = pItem.Table.Columns.Contains("Tipo") ? pItem.Field<String>("Tipo") : "";
-            this.Cols.MontoPagoDia = pItem.Table.Columns.Contains("MontoPagoDia") ? pItem.Field<Decimal>("MontoPagoDia") : 0.0m;
-            this.Cols.Info_Desde = pItem.Table.Columns.Contains("Info_Desde") ? pItem.Field<DateTime>("Info_Desde") : new DateTime(1900, 1, 1);
-            this.Cols.Info_Hasta = pItem.Table.Columns.Contains("Info_Hasta") ? pItem.Field<DateTime>("Info_Hasta") : new DateTime(1900, 1, 1);
-            this.Cols.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<String>("Usuario_Modifica") : "";
-            this.Cols.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
-            return this.Cols;
+            TRegAccionPeriodicoEncabezado Col = new TRegAccionPeriodicoEncabezado();            
+            Col.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<int>("Empresa") : 0;
+            Col.Empleado = pItem.Table.Columns.Contains("Empleado") ? pItem.Field<int?>("Empleado") ?? 0 : 0;
+            Col.Numero = pItem.Table.Columns.Contains("Numero") ? pItem.Field<int>("Numero") : 0;
+            Col.TipoAccion = pItem.Table.Columns.Contains("TipoAccion") ? pItem.Field<String>("TipoAccion") : "";
+            Col.Fecha = pItem.Table.Columns.Contains("Fecha") ? pItem.Field<DateTime>("Fecha") : new DateTime(1900, 1, 1);
+            Col.Comentario = pItem.Table.Columns.Contains("Comentario") ? pItem.Field<String>("Comentario") : "";
+            Col.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<String>("Estado") : "";
+            Col.Desde = pItem.Table.Columns.Contains("Desde") ? pItem.Field<DateTime>("Desde") : new DateTime(1900, 1, 1);
+            Col.Hasta = pItem.Table.Columns.Contains("Hasta") ? pItem.Field<DateTime>("Hasta") : new DateTime(1900, 1, 1);
+            Col.DiasAAplicar = pItem.Table.Columns.Contains("DiasAAplicar") ? pItem.Field<Decimal>("DiasAAplicar") : 0.0m;
+            Col.DiasSaldo = pItem.Table.Columns.Contains("DiasSaldo") ? pItem.Field<Decimal>("DiasSaldo") : 0.0m;
+            Col.Motivo = pItem.Table.Columns.Contains("Motivo") ? pItem.Field<String>("Motivo") : "";
+            Col.CantPendienteVac = pItem.Table.Columns.Contains("CantPendienteVac") ? pItem.Field<Double>("CantPendienteVac") : 0.0;
+            Col.Tipo = pItem.Table.Columns.Contains("Tipo") ? pItem.Field<String>("Tipo") : "";
+            Col.MontoPagoDia = pItem.Table.Columns.Contains("MontoPagoDia") ? pItem.Field<Decimal>("MontoPagoDia") : 0.0m;
+            Col.Info_Desde = pItem.Table.Columns.Contains("Info_Desde") ? pItem.Field<DateTime>("Info_Desde") : new DateTime(1900, 1, 1);
+            Col.Info_Hasta = pItem.Table.Columns.Contains("Info_Hasta") ? pItem.Field<DateTime>("Info_Hasta") : new DateTime(1900, 1, 1);
+            Col.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<String>("Usuario_Modifica") : "";
+            Col.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
+            return Col;
 
         }
         #endregion

@@ -206,16 +206,16 @@ namespace WELVAVEX.RH
 
         TRegAumento Record_Col(DataRow pItem)
         {
-            _Cols = new TRegAumento();
-            _Cols.Empresa = pItem.Field<int>("Empresa");
-            _Cols.Empleado = pItem.Field<int>("Empleado");
-            _Cols.Numero = pItem.Field<int>("Numero");
-            _Cols.Tipo = pItem.Field<string>("Tipo");
-            _Cols.SalarioActual = pItem.Field<decimal>("SalarioActual");
-            _Cols.SalarioAnterior = pItem.Field<decimal>("SalarioAnterior");
-            _Cols.Usuario_Modifica = pItem.Field<string>("Usuario_Modifica");
-            _Cols.Usuario_Fecha_Actualiza = pItem.Field<DateTime>("Usuario_Fecha_Actualiza");
-            return _Cols;
+            TRegAumento Col = new TRegAumento();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Numero = pItem.Field<int>("Numero");
+            Col.Tipo = pItem.Field<string>("Tipo");
+            Col.SalarioActual = pItem.Field<decimal>("SalarioActual");
+            Col.SalarioAnterior = pItem.Field<decimal>("SalarioAnterior");
+            Col.Usuario_Modifica = pItem.Field<string>("Usuario_Modifica");
+            Col.Usuario_Fecha_Actualiza = pItem.Field<DateTime>("Usuario_Fecha_Actualiza");
+            return Col;
         }
 
         public int Next_Identity()

@@ -339,19 +339,19 @@ namespace WELVAVEX.RH
 
         TRegAumentosRetroactivos Record_Col(DataRow pItem)
         {
-            _Cols = new TRegAumentosRetroactivos();
-            _Cols.Empresa = pItem.Field<int>("Empresa");
-            _Cols.TipoPlanillaAplica = pItem.Field<int>("TipoPlanillaAplica");
-            _Cols.NumNominaAplica = pItem.Field<int>("NumNominaAplica");
-            _Cols.Empleado = pItem.Field<int>("Empleado");
-            _Cols.NumeroAP = pItem.Field<int>("NumeroAP");
-            _Cols.TipoPlanilla = pItem.Field<int>("TipoPlanilla");
-            _Cols.NumNomina = pItem.Field<int>("NumNomina");
-            _Cols.IngresoDeduccion = pItem.Field<int>("IngresoDeduccion");
-            _Cols.Tipo = pItem.Field<string>("Tipo");
-            _Cols.ValorAnterior = pItem.Field<decimal>("ValorAnterior");
-            _Cols.ValorActual = pItem.Field<decimal>("ValorActual");
-            return _Cols;
+            TRegAumentosRetroactivos Col = new TRegAumentosRetroactivos();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.TipoPlanillaAplica = pItem.Field<int>("TipoPlanillaAplica");
+            Col.NumNominaAplica = pItem.Field<int>("NumNominaAplica");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.NumeroAP = pItem.Field<int>("NumeroAP");
+            Col.TipoPlanilla = pItem.Field<int>("TipoPlanilla");
+            Col.NumNomina = pItem.Field<int>("NumNomina");
+            Col.IngresoDeduccion = pItem.Field<int>("IngresoDeduccion");
+            Col.Tipo = pItem.Field<string>("Tipo");
+            Col.ValorAnterior = pItem.Field<decimal>("ValorAnterior");
+            Col.ValorActual = pItem.Field<decimal>("ValorActual");
+            return Col;
         }
 
         public int Next_Identity()

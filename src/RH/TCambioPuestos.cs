@@ -247,15 +247,15 @@ namespace WELVAVEX.RH
 
         TRegCambioPuestos Record_Col(DataRow pItem)
         {
-            Cols = new TRegCambioPuestos();
-			Cols.Empresa = pItem.Field<int>("Empresa");
-			Cols.Empleado = pItem.Field<int>("Empleado");
-			Cols.Numero = pItem.Field<int>("Numero");
-			Cols.PuestoAnterior = pItem.Field<int>("PuestoAnterior");
-			Cols.PuestoActual = pItem.Field<int>("PuestoActual");
-			Cols.Usuario_Modifica = pItem.Field<string>("Usuario_Modifica");
-			Cols.Usuario_Fecha_Actualiza = pItem.Field<DateTime>("Usuario_Fecha_Actualiza");
-            return Cols;
+            TRegCambioPuestos Col = new TRegCambioPuestos();
+			Col.Empresa = pItem.Field<int>("Empresa");
+			Col.Empleado = pItem.Field<int>("Empleado");
+			Col.Numero = pItem.Field<int>("Numero");
+			Col.PuestoAnterior = pItem.Field<int>("PuestoAnterior");
+			Col.PuestoActual = pItem.Field<int>("PuestoActual");
+			Col.Usuario_Modifica = pItem.Field<string>("Usuario_Modifica");
+			Col.Usuario_Fecha_Actualiza = pItem.Field<DateTime>("Usuario_Fecha_Actualiza");
+            return Col;
         }
 
 

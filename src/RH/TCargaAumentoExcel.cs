@@ -238,21 +238,21 @@ namespace WELVAVEX.RH
 
         TRegCargaAumentoExcel Record_Col(DataRow pItem)
         {
-            Cols = new TRegCargaAumentoExcel();
-            Cols.Id= pItem.Field<int>("ID");
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Usuario_Crea = pItem.Field<string>("Usuario_Crea");
-            Cols.Fecha_crea = pItem.Field<DateTime>("Fecha_crea");
-            Cols.Comentario = pItem.Field<string>("Comentario");
-            Cols.Monto = pItem.Field<decimal>("Monto");
-            Cols.Porcentaje = pItem.Field<decimal>("Porcentaje");
-            Cols.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<short>("Estado") : (short)-1;
-            Cols.EstadoDesc = pItem.Table.Columns.Contains("EstadoDesc") ? pItem.Field<string>("EstadoDesc") : "";
-            Cols.Usuario_Carga = pItem.Field<string>("Usuario_Carga");
-            Cols.Fecha_Carga = pItem.Field<DateTime?>("Fecha_Carga");
-            Cols.Usuario_aplica = pItem.Field<string>("Usuario_aplica");
-            Cols.Fecha_Aplica = pItem.Field<DateTime?>("Fecha_Aplica");
-            return Cols;
+            TRegCargaAumentoExcel Col = new TRegCargaAumentoExcel();
+            Col.Id= pItem.Field<int>("ID");
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Usuario_Crea = pItem.Field<string>("Usuario_Crea");
+            Col.Fecha_crea = pItem.Field<DateTime>("Fecha_crea");
+            Col.Comentario = pItem.Field<string>("Comentario");
+            Col.Monto = pItem.Field<decimal>("Monto");
+            Col.Porcentaje = pItem.Field<decimal>("Porcentaje");
+            Col.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<short>("Estado") : (short)-1;
+            Col.EstadoDesc = pItem.Table.Columns.Contains("EstadoDesc") ? pItem.Field<string>("EstadoDesc") : "";
+            Col.Usuario_Carga = pItem.Field<string>("Usuario_Carga");
+            Col.Fecha_Carga = pItem.Field<DateTime?>("Fecha_Carga");
+            Col.Usuario_aplica = pItem.Field<string>("Usuario_aplica");
+            Col.Fecha_Aplica = pItem.Field<DateTime?>("Fecha_Aplica");
+            return Col;
         }
 
 

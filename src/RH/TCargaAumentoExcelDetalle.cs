@@ -207,19 +207,19 @@ namespace WELVAVEX.RH
         }
         private TRegCargaAumentoExcelDetalle Record_ColDetalle(DataRow pItem)
         {
-            ColsDetalle = new TRegCargaAumentoExcelDetalle();
-            ColsDetalle.Id = pItem.Field<int>("ID");
-            ColsDetalle.Empresa = pItem.Field<int>("Empresa");
-            ColsDetalle.Empleado = pItem.Field<int>("Empleado");
-            ColsDetalle.Nombre = pItem.Field<string>("Nombre");
-            ColsDetalle.Cedula = pItem.Field<string>("Cedula");
-            ColsDetalle.SalarioActual = pItem.Field<decimal>("SalarioActual");
-            ColsDetalle.MontoAplicaSug = pItem.Field<decimal>("MontoAplicaSug");
-            ColsDetalle.MontoAplica = pItem.Field<decimal>("MontoAplica");
-            ColsDetalle.AccionGenerada = pItem.Field<int?>("AccionGenerada");
-            ColsDetalle.Moneda_Salario = pItem.Field<int>("Moneda_Salario");
-            ColsDetalle.Salario_Base_Extranjera = pItem.Field<decimal>("Salario_Base_Extranjera");
-            return ColsDetalle;
+            TRegCargaAumentoExcelDetalle Col = new TRegCargaAumentoExcelDetalle();
+            Col.Id = pItem.Field<int>("ID");
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Nombre = pItem.Field<string>("Nombre");
+            Col.Cedula = pItem.Field<string>("Cedula");
+            Col.SalarioActual = pItem.Field<decimal>("SalarioActual");
+            Col.MontoAplicaSug = pItem.Field<decimal>("MontoAplicaSug");
+            Col.MontoAplica = pItem.Field<decimal>("MontoAplica");
+            Col.AccionGenerada = pItem.Field<int?>("AccionGenerada");
+            Col.Moneda_Salario = pItem.Field<int>("Moneda_Salario");
+            Col.Salario_Base_Extranjera = pItem.Field<decimal>("Salario_Base_Extranjera");
+            return Col;
         }
     }
 }

@@ -233,16 +233,16 @@ namespace WELVAVEX.RH
         }
         private TRegCategoriasAP Record_Col(DataRow pItem)
         {
-            Cols = new TRegCategoriasAP();
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.Numero = pItem.Field<int>("Numero");
-            Cols.CategoriaOrigen = pItem.Field<int>("CategoriaOrigen");
-            Cols.CategoriaDestino = pItem.Field<int>("CategoriaDestino");
-            Cols.SalarioAnterior = pItem.Field<decimal>("SalarioAnterior");
-            Cols.SalarioActual = pItem.Field<decimal>("SalarioActual");
+            TRegCategoriasAP Col = new TRegCategoriasAP();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Numero = pItem.Field<int>("Numero");
+            Col.CategoriaOrigen = pItem.Field<int>("CategoriaOrigen");
+            Col.CategoriaDestino = pItem.Field<int>("CategoriaDestino");
+            Col.SalarioAnterior = pItem.Field<decimal>("SalarioAnterior");
+            Col.SalarioActual = pItem.Field<decimal>("SalarioActual");
 
-            return Cols;
+            return Col;
         }
 
         private int Next_Identity()

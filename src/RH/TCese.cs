@@ -334,20 +334,20 @@ namespace WELVAVEX.RH
 
         private TRegCese Record_Col(DataRow pItem)
         {
-            Cols = new TRegCese();
-            Cols.Empresa = pItem.Field<int>("Empresa");
-			Cols.Empleado = pItem.Field<int>("Empleado");
-			Cols.Numero = pItem.Field<int>("Numero");
-			Cols.Tipo = pItem.Field<string>("Tipo");
-			Cols.Fecha = pItem.Field<DateTime>("Fecha");
-			Cols.DiasAplicar = pItem.Field<decimal>("DiasAplicar");
-			Cols.Desde = pItem.Field<DateTime>("Desde");
-			Cols.Hasta = pItem.Field<DateTime>("Hasta");
-			Cols.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : ""; 
-			Cols.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
-			Cols.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : "";
-			Cols.TipoDesc = pItem.Table.Columns.Contains("TipoDesc") ? pItem.Field<string>("TipoDesc") : "";
-            return Cols;
+            TRegCese Col = new TRegCese();
+            Col.Empresa = pItem.Field<int>("Empresa");
+			Col.Empleado = pItem.Field<int>("Empleado");
+			Col.Numero = pItem.Field<int>("Numero");
+			Col.Tipo = pItem.Field<string>("Tipo");
+			Col.Fecha = pItem.Field<DateTime>("Fecha");
+			Col.DiasAplicar = pItem.Field<decimal>("DiasAplicar");
+			Col.Desde = pItem.Field<DateTime>("Desde");
+			Col.Hasta = pItem.Field<DateTime>("Hasta");
+			Col.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : ""; 
+			Col.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
+			Col.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : "";
+			Col.TipoDesc = pItem.Table.Columns.Contains("TipoDesc") ? pItem.Field<string>("TipoDesc") : "";
+            return Col;
         }
     }
 }

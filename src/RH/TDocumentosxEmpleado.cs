@@ -271,25 +271,25 @@ namespace WELVAVEX.RH
         private TRegDocumentosxEmpleado Record_Col(DataRow pItem)
         {
 
-            Cols = new TRegDocumentosxEmpleado();
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.IdTipoDocumento = pItem.Field<System.Int16>("TipoDocumento_id");
-            Cols.Nombre = pItem.Field<string>("Documento_Nombre");
-            Cols.Estado = pItem.Field<string>("Documento_Estado");
-            Cols.Descripcion = pItem.Field<string>("Documento_Descripcion");
-            Cols.FechaObtencion = pItem.Field<DateTime>("Documento_Fecha_Obtencion");
-            Cols.Ubicacion = pItem.Field<string>("Documento_Ubicacion");
-            Cols.Fecha_Crea = pItem.Field<DateTime>("Documento_Fecha_Crea");
-            Cols.Usuario_Crea = pItem.Field<string>("Documento_Usuario_Crea");
-            Cols.Fecha_Inactiva = pItem.Field<DateTime>("Documento_Fecha_Inactiva");
-            Cols.Usuario_Inactiva = pItem.Field<string>("Documento_Usuario_Inactiva");
-            Cols.Motivo_Anula = pItem.Field<string>("Documento_Motivo_Anula");
+            TRegDocumentosxEmpleado Col = new TRegDocumentosxEmpleado();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.IdTipoDocumento = pItem.Field<System.Int16>("TipoDocumento_id");
+            Col.Nombre = pItem.Field<string>("Documento_Nombre");
+            Col.Estado = pItem.Field<string>("Documento_Estado");
+            Col.Descripcion = pItem.Field<string>("Documento_Descripcion");
+            Col.FechaObtencion = pItem.Field<DateTime>("Documento_Fecha_Obtencion");
+            Col.Ubicacion = pItem.Field<string>("Documento_Ubicacion");
+            Col.Fecha_Crea = pItem.Field<DateTime>("Documento_Fecha_Crea");
+            Col.Usuario_Crea = pItem.Field<string>("Documento_Usuario_Crea");
+            Col.Fecha_Inactiva = pItem.Field<DateTime>("Documento_Fecha_Inactiva");
+            Col.Usuario_Inactiva = pItem.Field<string>("Documento_Usuario_Inactiva");
+            Col.Motivo_Anula = pItem.Field<string>("Documento_Motivo_Anula");
 
-             Cols.NombreTipoDoc = pItem.Field<string>("NombreTipoDoc");
-            Cols.NomCompleto= pItem.Field<string>("NomCompleto");
+             Col.NombreTipoDoc = pItem.Field<string>("NombreTipoDoc");
+            Col.NomCompleto= pItem.Field<string>("NomCompleto");
 
-            return Cols;
+            return Col;
         }
        
     }

@@ -209,16 +209,16 @@ namespace WELVAVEX.RH
         }
         private TRegHijos Record_Col(DataRow pItem)
         {
-            Cols = new TRegHijos();
+            TRegHijos Col = new TRegHijos();
 
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.Linea = pItem.Field<int>("Linea");
-            Cols.Nombre = pItem.Field<string>("Nombre");
-            Cols.Usuario = pItem.Field<string>("Usuario");
-            Cols.Fec_Nacimiento = pItem.Field<DateTime>("Fec_Nacimiento");
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Linea = pItem.Field<int>("Linea");
+            Col.Nombre = pItem.Field<string>("Nombre");
+            Col.Usuario = pItem.Field<string>("Usuario");
+            Col.Fec_Nacimiento = pItem.Field<DateTime>("Fec_Nacimiento");
 
-            return Cols;
+            return Col;
 
         }
         

@@ -419,19 +419,19 @@ namespace WELVAVEX.RH
 
         private TRegHorasNoLaboradas Record_Col(DataRow pItem)
         {
-            Cols = new TRegHorasNoLaboradas();
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.Numero = pItem.Field<int>("Numero");
-            Cols.Fecha = pItem.Field<DateTime>("Fecha");
-            Cols.Horas = pItem.Field<decimal>("Horas");
-            Cols.Motivo = pItem.Field<string>("Motivo");
-            Cols.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica"): "";
-            Cols.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900,1,1);
-            Cols.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : string.Empty;
-            Cols.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<string>("Estado") : string.Empty;
+            TRegHorasNoLaboradas Col = new TRegHorasNoLaboradas();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Numero = pItem.Field<int>("Numero");
+            Col.Fecha = pItem.Field<DateTime>("Fecha");
+            Col.Horas = pItem.Field<decimal>("Horas");
+            Col.Motivo = pItem.Field<string>("Motivo");
+            Col.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica"): "";
+            Col.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900,1,1);
+            Col.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : string.Empty;
+            Col.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<string>("Estado") : string.Empty;
 
-            return Cols;
+            return Col;
         }
 
     }

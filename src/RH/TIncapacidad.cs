@@ -577,32 +577,32 @@ namespace WELVAVEX.RH
 
         private TRegIncapacidad Record_Col(DataRow pItem)
         {
-            Cols = new TRegIncapacidad();
+            TRegIncapacidad Col = new TRegIncapacidad();
 
-            Cols.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<int>("Empresa") : 0;
-            Cols.Empleado = pItem.Table.Columns.Contains("Empleado") ? pItem.Field<int>("Empleado") : 0;
-            Cols.Numero = pItem.Table.Columns.Contains("Numero") ? pItem.Field<int>("Numero") : 0;
-            Cols.Tipo = pItem.Table.Columns.Contains("Tipo") ? pItem.Field<int>("Tipo") : 0;
-            Cols.Desde = pItem.Table.Columns.Contains("Desde") ? pItem.Field<DateTime>("Desde") : new DateTime(1900, 1, 1);
-            Cols.Hasta = pItem.Table.Columns.Contains("Hasta") ? pItem.Field<DateTime>("Hasta") : new DateTime(1900, 1, 1);
-            Cols.DiasAAplicar = pItem.Table.Columns.Contains("DiasAAplicar") ? pItem.Field<decimal>("DiasAAplicar") : 0;
-            Cols.DiasAplicados = pItem.Table.Columns.Contains("DiasAplicados") ? pItem.Field<decimal>("DiasAplicados") : 0;
-            Cols.Motivo = pItem.Table.Columns.Contains("Motivo") ? pItem.Field<string>("Motivo") : "";
-            Cols.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<string>("Estado") : "";
-            Cols.IdDetalleAP = pItem.Table.Columns.Contains("idDetalleAP") ? pItem.Field<int>("idDetalleAP") : 0;
-            Cols.MontoPagoDia = pItem.Table.Columns.Contains("MontoPagoDia") ? pItem.Field<decimal>("MontoPagoDia") : 0;
-            Cols.Info_Desde = pItem.Table.Columns.Contains("Info_Desde") ? pItem.Field<DateTime>("Info_Desde") : new DateTime(1900, 1, 1);
-            Cols.Info_Hasta = pItem.Table.Columns.Contains("Info_Hasta") ? pItem.Field<DateTime>("Info_Hasta") : new DateTime(1900, 1, 1);
-            Cols.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : "";
-            Cols.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
+            Col.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<int>("Empresa") : 0;
+            Col.Empleado = pItem.Table.Columns.Contains("Empleado") ? pItem.Field<int>("Empleado") : 0;
+            Col.Numero = pItem.Table.Columns.Contains("Numero") ? pItem.Field<int>("Numero") : 0;
+            Col.Tipo = pItem.Table.Columns.Contains("Tipo") ? pItem.Field<int>("Tipo") : 0;
+            Col.Desde = pItem.Table.Columns.Contains("Desde") ? pItem.Field<DateTime>("Desde") : new DateTime(1900, 1, 1);
+            Col.Hasta = pItem.Table.Columns.Contains("Hasta") ? pItem.Field<DateTime>("Hasta") : new DateTime(1900, 1, 1);
+            Col.DiasAAplicar = pItem.Table.Columns.Contains("DiasAAplicar") ? pItem.Field<decimal>("DiasAAplicar") : 0;
+            Col.DiasAplicados = pItem.Table.Columns.Contains("DiasAplicados") ? pItem.Field<decimal>("DiasAplicados") : 0;
+            Col.Motivo = pItem.Table.Columns.Contains("Motivo") ? pItem.Field<string>("Motivo") : "";
+            Col.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<string>("Estado") : "";
+            Col.IdDetalleAP = pItem.Table.Columns.Contains("idDetalleAP") ? pItem.Field<int>("idDetalleAP") : 0;
+            Col.MontoPagoDia = pItem.Table.Columns.Contains("MontoPagoDia") ? pItem.Field<decimal>("MontoPagoDia") : 0;
+            Col.Info_Desde = pItem.Table.Columns.Contains("Info_Desde") ? pItem.Field<DateTime>("Info_Desde") : new DateTime(1900, 1, 1);
+            Col.Info_Hasta = pItem.Table.Columns.Contains("Info_Hasta") ? pItem.Field<DateTime>("Info_Hasta") : new DateTime(1900, 1, 1);
+            Col.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : "";
+            Col.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
            
            
            
-            Cols.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : "";
-            Cols.TipoDesc = pItem.Table.Columns.Contains("TipoDesc") ? pItem.Field<string>("TipoDesc") : "";
-            Cols.Version = pItem.Table.Columns.Contains("Version") ? pItem.Field<string>("Version") : "";
+            Col.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : "";
+            Col.TipoDesc = pItem.Table.Columns.Contains("TipoDesc") ? pItem.Field<string>("TipoDesc") : "";
+            Col.Version = pItem.Table.Columns.Contains("Version") ? pItem.Field<string>("Version") : "";
 
-            return Cols;
+            return Col;
         }        
     }
 }

@@ -421,47 +421,47 @@ namespace WELVAVEX.RH
 
         private TRegLiquidacion Record_Col(DataRow pItem)
         {
-            this.Cols = new TRegLiquidacion();
+            TRegLiquidacion Col = new TRegLiquidacion();
 
-            this.Cols.Empresa = pItem.Field<int>("Empresa");
-            this.Cols.Empleado = pItem.Field<int>("Empleado");
-            this.Cols.Numero = pItem.Field<int>("Numero");
-            this.Cols.Tipo = pItem.Field<int>("Tipo");
-            this.Cols.Fecha_Ingreso = pItem.Field<DateTime>("Fecha_Ingreso");
-            this.Cols.Fecha_Salida = pItem.Field<DateTime>("Fecha_Salida");
-            this.Cols.ProCesantia = pItem.Field<decimal>("ProCesantia");
-            this.Cols.ProVacaciones = pItem.Field<decimal>("ProVacaciones");
-            this.Cols.DiasVacaciones = pItem.Field<decimal>("DiasVacaciones");
-            this.Cols.DiasCesantia = pItem.Field<decimal>("DiasCesantia");
-            this.Cols.DiasPreaviso = pItem.Field<decimal>("DiasPreaviso");
-            this.Cols.DiasLactancia = pItem.Field<decimal>("DiasLactancia");
-            this.Cols.SalarioNeto = pItem.Field<decimal>("SalarioNeto");
-            this.Cols.AcumAguinaldo = pItem.Field<decimal>("AcumAguinaldo");
-            this.Cols.AportePatrono = pItem.Field<decimal>("AportePatrono");
-            this.Cols.Motivo = pItem.Field<string>("Motivo");
-            this.Cols.DiasPreavRe = pItem.Field<decimal>("DiasPreavRe");
-            this.Cols.DiasOtrosRe = pItem.Field<decimal>("DiasOtrosRe");
-            this.Cols.MontoRebaja = pItem.Field<decimal>("MontoRebaja");
-            this.Cols.MontoLiq = pItem.Field<decimal>("MontoLiq");
-            this.Cols.Comentario = pItem.Field<string>("Comentario");
-            this.Cols.AsientoConta = pItem.Field<int>("AsientoConta");
-            this.Cols.Fecha_Cese = pItem.Field<DateTime>("Fecha_Cese");
-            this.Cols.Usuario_Modifica = pItem.Field<string>("Usuario_Modifica");
-            this.Cols.Usuario_Fecha_Actualiza = pItem.Field<DateTime>("Usuario_Fecha_Actualiza");
-            this.Cols.TotalCesantia = pItem.Field<decimal>("TotalCesantia");
-            this.Cols.TotalPreaviso = pItem.Field<decimal>("TotalPreaviso");
-            this.Cols.TotalVacaciones = pItem.Field<decimal>("TotalVacaciones");
-            this.Cols.TotalAguinaldo = pItem.Field<decimal>("TotalAguinaldo");
-            this.Cols.TotalBono14 = pItem.Field<decimal>("TotalBono14");
-            this.Cols.DiasAguinaldo = pItem.Field<Int16>("DiasAguinaldo");
-            this.Cols.DiasBono14 = pItem.Field<Int16>("DiasBono14");
-            this.Cols.Dias_AdelantoCesantia = pItem.Field<decimal>("Dias_AdelantoCesantia");
-            this.Cols.Total_AdelantoCesantia = pItem.Field<decimal>("Total_AdelantoCesantia");
-            this.Cols.Beneficiario_Liquidacion = pItem.Field<string>("Beneficiario_Liquidacion");
-            this.Cols.Beneficiario_Preaviso = pItem.Field<string>("Beneficiario_Preaviso");
-            this.Cols.Beneficiario_OtrosDias = pItem.Field<string>("Beneficiario_OtrosDias");
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Numero = pItem.Field<int>("Numero");
+            Col.Tipo = pItem.Field<int>("Tipo");
+            Col.Fecha_Ingreso = pItem.Field<DateTime>("Fecha_Ingreso");
+            Col.Fecha_Salida = pItem.Field<DateTime>("Fecha_Salida");
+            Col.ProCesantia = pItem.Field<decimal>("ProCesantia");
+            Col.ProVacaciones = pItem.Field<decimal>("ProVacaciones");
+            Col.DiasVacaciones = pItem.Field<decimal>("DiasVacaciones");
+            Col.DiasCesantia = pItem.Field<decimal>("DiasCesantia");
+            Col.DiasPreaviso = pItem.Field<decimal>("DiasPreaviso");
+            Col.DiasLactancia = pItem.Field<decimal>("DiasLactancia");
+            Col.SalarioNeto = pItem.Field<decimal>("SalarioNeto");
+            Col.AcumAguinaldo = pItem.Field<decimal>("AcumAguinaldo");
+            Col.AportePatrono = pItem.Field<decimal>("AportePatrono");
+            Col.Motivo = pItem.Field<string>("Motivo");
+            Col.DiasPreavRe = pItem.Field<decimal>("DiasPreavRe");
+            Col.DiasOtrosRe = pItem.Field<decimal>("DiasOtrosRe");
+            Col.MontoRebaja = pItem.Field<decimal>("MontoRebaja");
+            Col.MontoLiq = pItem.Field<decimal>("MontoLiq");
+            Col.Comentario = pItem.Field<string>("Comentario");
+            Col.AsientoConta = pItem.Field<int>("AsientoConta");
+            Col.Fecha_Cese = pItem.Field<DateTime>("Fecha_Cese");
+            Col.Usuario_Modifica = pItem.Field<string>("Usuario_Modifica");
+            Col.Usuario_Fecha_Actualiza = pItem.Field<DateTime>("Usuario_Fecha_Actualiza");
+            Col.TotalCesantia = pItem.Field<decimal>("TotalCesantia");
+            Col.TotalPreaviso = pItem.Field<decimal>("TotalPreaviso");
+            Col.TotalVacaciones = pItem.Field<decimal>("TotalVacaciones");
+            Col.TotalAguinaldo = pItem.Field<decimal>("TotalAguinaldo");
+            Col.TotalBono14 = pItem.Field<decimal>("TotalBono14");
+            Col.DiasAguinaldo = pItem.Field<Int16>("DiasAguinaldo");
+            Col.DiasBono14 = pItem.Field<Int16>("DiasBono14");
+            Col.Dias_AdelantoCesantia = pItem.Field<decimal>("Dias_AdelantoCesantia");
+            Col.Total_AdelantoCesantia = pItem.Field<decimal>("Total_AdelantoCesantia");
+            Col.Beneficiario_Liquidacion = pItem.Field<string>("Beneficiario_Liquidacion");
+            Col.Beneficiario_Preaviso = pItem.Field<string>("Beneficiario_Preaviso");
+            Col.Beneficiario_OtrosDias = pItem.Field<string>("Beneficiario_OtrosDias");
 
-            return this.Cols;
+            return Col;
         }
         #endregion
     }

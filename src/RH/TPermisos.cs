@@ -564,25 +564,25 @@ namespace WELVAVEX.RH
 
         private TRegPermisos Record_Col(System.Data.DataRow pItem)
         {
-            Cols = new TRegPermisos();
-            Cols.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<int>("Empresa") : 0;
-            Cols.Empleado = pItem.Table.Columns.Contains("Empleado") ? pItem.Field<int>("Empleado") : 0;
-            Cols.Numero = pItem.Table.Columns.Contains("Numero") ? pItem.Field<int>("Numero") : 0;
-            Cols.Tipo = pItem.Table.Columns.Contains("Tipo") ? pItem.Field<string>("Tipo") : "";
-            Cols.Desde = pItem.Table.Columns.Contains("Desde") ? pItem.Field<DateTime>("Desde") : new DateTime(1900, 01, 01);
-            Cols.Hasta = pItem.Table.Columns.Contains("Hasta") ? pItem.Field<DateTime>("Hasta") : new DateTime(1900, 01, 01);
-            Cols.DiasAAplicar = pItem.Table.Columns.Contains("DiasAAplicar") ? pItem.Field<decimal>("DiasAAplicar") : 0;
-            Cols.DiasSaldo = pItem.Table.Columns.Contains("DiasSaldo") ? pItem.Field<decimal>("DiasSaldo") : 0;
-            Cols.Motivo = pItem.Table.Columns.Contains("Motivo") ? pItem.Field<string>("Motivo") : "";
-            Cols.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<string>("Estado") : "";
-            Cols.idDetalleAP = pItem.Table.Columns.Contains("idDetalleAP") ? pItem.Field<int>("idDetalleAP") : 0;
-            Cols.Info_Desde = pItem.Table.Columns.Contains("Info_Desde") ? pItem.Field<DateTime>("Info_Desde") : new DateTime(1900, 01, 01);
-            Cols.Info_Hasta = pItem.Table.Columns.Contains("Info_Hasta") ? pItem.Field<DateTime>("Info_Hasta") : new DateTime(1900, 01, 01);
-            Cols.Version = pItem.Table.Columns.Contains("Version") ? pItem.Field<string>("Version") : "";
-            Cols.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : "";
-            Cols.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 01, 01);
-            Cols.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : "";            
-            return Cols;
+            TRegPermisos Col = new TRegPermisos();
+            Col.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<int>("Empresa") : 0;
+            Col.Empleado = pItem.Table.Columns.Contains("Empleado") ? pItem.Field<int>("Empleado") : 0;
+            Col.Numero = pItem.Table.Columns.Contains("Numero") ? pItem.Field<int>("Numero") : 0;
+            Col.Tipo = pItem.Table.Columns.Contains("Tipo") ? pItem.Field<string>("Tipo") : "";
+            Col.Desde = pItem.Table.Columns.Contains("Desde") ? pItem.Field<DateTime>("Desde") : new DateTime(1900, 01, 01);
+            Col.Hasta = pItem.Table.Columns.Contains("Hasta") ? pItem.Field<DateTime>("Hasta") : new DateTime(1900, 01, 01);
+            Col.DiasAAplicar = pItem.Table.Columns.Contains("DiasAAplicar") ? pItem.Field<decimal>("DiasAAplicar") : 0;
+            Col.DiasSaldo = pItem.Table.Columns.Contains("DiasSaldo") ? pItem.Field<decimal>("DiasSaldo") : 0;
+            Col.Motivo = pItem.Table.Columns.Contains("Motivo") ? pItem.Field<string>("Motivo") : "";
+            Col.Estado = pItem.Table.Columns.Contains("Estado") ? pItem.Field<string>("Estado") : "";
+            Col.idDetalleAP = pItem.Table.Columns.Contains("idDetalleAP") ? pItem.Field<int>("idDetalleAP") : 0;
+            Col.Info_Desde = pItem.Table.Columns.Contains("Info_Desde") ? pItem.Field<DateTime>("Info_Desde") : new DateTime(1900, 01, 01);
+            Col.Info_Hasta = pItem.Table.Columns.Contains("Info_Hasta") ? pItem.Field<DateTime>("Info_Hasta") : new DateTime(1900, 01, 01);
+            Col.Version = pItem.Table.Columns.Contains("Version") ? pItem.Field<string>("Version") : "";
+            Col.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : "";
+            Col.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 01, 01);
+            Col.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : "";            
+            return Col;
         }
         #endregion
     }

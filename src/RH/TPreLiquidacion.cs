@@ -378,39 +378,39 @@ namespace WELVAVEX.RH
 
         private TRegPreLiquidacion Record_Col(DataRow pItem)
         {
-            Cols = new TRegPreLiquidacion();
+            TRegPreLiquidacion Col = new TRegPreLiquidacion();
 
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.Tipo = pItem.Field<int>("Tipo");
-            Cols.Fecha_Ingreso = pItem.Field<DateTime>("Fecha_Ingreso");
-            Cols.Fecha_Salida = pItem.Field<DateTime>("Fecha_Salida");
-            Cols.ProCesantia = pItem.Field<decimal>("ProCesantia");
-            Cols.ProVacaciones = pItem.Field<decimal>("ProVacaciones");
-            Cols.DiasVacaciones = pItem.Field<decimal>("DiasVacaciones");
-            Cols.DiasCesantia = pItem.Field<decimal>("DiasCesantia");
-            Cols.DiasPreaviso = pItem.Field<decimal>("DiasPreaviso");
-            Cols.DiasLactancia = pItem.Field<decimal>("DiasLactancia");
-            Cols.SalarioNeto = pItem.Field<decimal>("SalarioNeto");
-            Cols.AcumAguinaldo = pItem.Field<decimal>("AcumAguinaldo");
-            Cols.AportePatrono = pItem.Field<decimal>("AportePatrono");
-            Cols.Motivo = pItem.Field<string>("Motivo");
-            Cols.DiasPreavRe = pItem.Field<decimal>("DiasPreavRe");
-            Cols.DiasOtrosRe = pItem.Field<decimal>("DiasOtrosRe");
-            Cols.MontoRebaja = pItem.Field<decimal>("MontoRebaja");
-            Cols.MontoLiq = pItem.Field<decimal>("MontoLiq");
-            Cols.Comentario = pItem.Field<string>("Comentario");
-            Cols.Fecha_Cese = pItem.Field<DateTime>("Fecha_Cese");
-            Cols.TotalCesantia = pItem.Field<decimal>("TotalCesantia");
-            Cols.TotalPreaviso = pItem.Field<decimal>("TotalPreaviso");
-            Cols.TotalVacaciones = pItem.Field<decimal>("TotalVacaciones");
-            Cols.TotalAguinaldo = pItem.Field<decimal>("TotalAguinaldo");
-            Cols.TotalBono14 = pItem.Field<decimal>("TotalBono14");
-            Cols.DiasAguinaldo = pItem.Field<short>("DiasAguinaldo");
-            Cols.DiasBono14 = pItem.Field<short>("DiasBono14");
-            Cols.Dias_AdelantoCesantia = pItem.Field<decimal>("Dias_AdelantoCesantia");
-            Cols.Total_AdelantoCesantia = pItem.Field<decimal>("Total_AdelantoCesantia");
-            return Cols;
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Tipo = pItem.Field<int>("Tipo");
+            Col.Fecha_Ingreso = pItem.Field<DateTime>("Fecha_Ingreso");
+            Col.Fecha_Salida = pItem.Field<DateTime>("Fecha_Salida");
+            Col.ProCesantia = pItem.Field<decimal>("ProCesantia");
+            Col.ProVacaciones = pItem.Field<decimal>("ProVacaciones");
+            Col.DiasVacaciones = pItem.Field<decimal>("DiasVacaciones");
+            Col.DiasCesantia = pItem.Field<decimal>("DiasCesantia");
+            Col.DiasPreaviso = pItem.Field<decimal>("DiasPreaviso");
+            Col.DiasLactancia = pItem.Field<decimal>("DiasLactancia");
+            Col.SalarioNeto = pItem.Field<decimal>("SalarioNeto");
+            Col.AcumAguinaldo = pItem.Field<decimal>("AcumAguinaldo");
+            Col.AportePatrono = pItem.Field<decimal>("AportePatrono");
+            Col.Motivo = pItem.Field<string>("Motivo");
+            Col.DiasPreavRe = pItem.Field<decimal>("DiasPreavRe");
+            Col.DiasOtrosRe = pItem.Field<decimal>("DiasOtrosRe");
+            Col.MontoRebaja = pItem.Field<decimal>("MontoRebaja");
+            Col.MontoLiq = pItem.Field<decimal>("MontoLiq");
+            Col.Comentario = pItem.Field<string>("Comentario");
+            Col.Fecha_Cese = pItem.Field<DateTime>("Fecha_Cese");
+            Col.TotalCesantia = pItem.Field<decimal>("TotalCesantia");
+            Col.TotalPreaviso = pItem.Field<decimal>("TotalPreaviso");
+            Col.TotalVacaciones = pItem.Field<decimal>("TotalVacaciones");
+            Col.TotalAguinaldo = pItem.Field<decimal>("TotalAguinaldo");
+            Col.TotalBono14 = pItem.Field<decimal>("TotalBono14");
+            Col.DiasAguinaldo = pItem.Field<short>("DiasAguinaldo");
+            Col.DiasBono14 = pItem.Field<short>("DiasBono14");
+            Col.Dias_AdelantoCesantia = pItem.Field<decimal>("Dias_AdelantoCesantia");
+            Col.Total_AdelantoCesantia = pItem.Field<decimal>("Total_AdelantoCesantia");
+            return Col;
         }
 
         #endregion

@@ -277,13 +277,13 @@ namespace WELVAVEX.RH
 
         private TRegPreLiquidacionCXC Record_Col(DataRow pItem)
         {
-            Cols = new TRegPreLiquidacionCXC();
+            TRegPreLiquidacionCXC Col = new TRegPreLiquidacionCXC();
 
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.TipoCXC = pItem.Field<int>("TipoCXC");
-            Cols.Monto = pItem.Field<decimal>("Monto");
-            return Cols;
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.TipoCXC = pItem.Field<int>("TipoCXC");
+            Col.Monto = pItem.Field<decimal>("Monto");
+            return Col;
         }
 
         #endregion

@@ -297,18 +297,18 @@ namespace WELVAVEX.RH
 
         private TRegPreLiquidacionSalDevengados Record_Col(DataRow pItem)
         {
-            Cols = new TRegPreLiquidacionSalDevengados();
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.Mes = pItem.Field<int>("Mes");
-            Cols.Ano = pItem.Field<int>("Ano");
-            Cols.SalarioDiario = pItem.Field<decimal>("SalarioDiario");
-            Cols.SalarioMes = pItem.Field<decimal>("SalarioMes");
-            Cols.AcumCesantia = pItem.Field<decimal>("AcumCesantia");
-            Cols.AcumVacaciones = pItem.Field<decimal>("AcumVacaciones");
-            Cols.DiasLaborados = pItem.Field<decimal>("DiasLaborados");
+            TRegPreLiquidacionSalDevengados Col = new TRegPreLiquidacionSalDevengados();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Mes = pItem.Field<int>("Mes");
+            Col.Ano = pItem.Field<int>("Ano");
+            Col.SalarioDiario = pItem.Field<decimal>("SalarioDiario");
+            Col.SalarioMes = pItem.Field<decimal>("SalarioMes");
+            Col.AcumCesantia = pItem.Field<decimal>("AcumCesantia");
+            Col.AcumVacaciones = pItem.Field<decimal>("AcumVacaciones");
+            Col.DiasLaborados = pItem.Field<decimal>("DiasLaborados");
 
-            return Cols;
+            return Col;
         }
 
         #endregion

@@ -278,13 +278,13 @@ namespace WELVAVEX.RH
 
         private TRegPreLiquidacionSalario Record_Col(DataRow pItem)
         {
-            Cols = new TRegPreLiquidacionSalario();
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.Tipo = pItem.Field<string>("Tipo");
-            Cols.IngresoDeduccion = pItem.Field<int>("IngresoDeduccion");
-            Cols.Monto = pItem.Field<decimal>("Monto");
-            return Cols;
+            TRegPreLiquidacionSalario Col = new TRegPreLiquidacionSalario();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Tipo = pItem.Field<string>("Tipo");
+            Col.IngresoDeduccion = pItem.Field<int>("IngresoDeduccion");
+            Col.Monto = pItem.Field<decimal>("Monto");
+            return Col;
         }
 
         #endregion Methods

@@ -304,19 +304,19 @@ namespace WELVAVEX.RH
 
         TRegRecargos Record_Col(DataRow pItem)
         {
-            Cols = new TRegRecargos();
-            Cols.empresa = pItem.Table.Columns.Contains("empresa") ? pItem.Field<int>("empresa") : 0;
-            Cols.empleado = pItem.Table.Columns.Contains("empleado") ? pItem.Field<int>("empleado") : 0;
-            Cols.numero = pItem.Table.Columns.Contains("numero") ? pItem.Field<int>("numero") : 0;
-            Cols.Desde = pItem.Table.Columns.Contains("Desde") ? pItem.Field<DateTime>("Desde") : new DateTime(1900, 1, 1);
-            Cols.Planillas = pItem.Table.Columns.Contains("Planillas") ? pItem.Field<int>("Planillas") : 0;
-            Cols.Planillas_aplicadas = pItem.Table.Columns.Contains("Planillas_aplicadas") ? pItem.Field<int>("Planillas_aplicadas") : 0;
-            Cols.Tipo = pItem.Table.Columns.Contains("Tipo") ? pItem.Field<string>("Tipo") : "";
-            Cols.Monto = pItem.Table.Columns.Contains("Monto") ? pItem.Field<decimal>("Monto") : 0;
-            Cols.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : "";
-            Cols.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
-            Cols.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : "";
-            return Cols;
+            TRegRecargos Col = new TRegRecargos();
+            Col.empresa = pItem.Table.Columns.Contains("empresa") ? pItem.Field<int>("empresa") : 0;
+            Col.empleado = pItem.Table.Columns.Contains("empleado") ? pItem.Field<int>("empleado") : 0;
+            Col.numero = pItem.Table.Columns.Contains("numero") ? pItem.Field<int>("numero") : 0;
+            Col.Desde = pItem.Table.Columns.Contains("Desde") ? pItem.Field<DateTime>("Desde") : new DateTime(1900, 1, 1);
+            Col.Planillas = pItem.Table.Columns.Contains("Planillas") ? pItem.Field<int>("Planillas") : 0;
+            Col.Planillas_aplicadas = pItem.Table.Columns.Contains("Planillas_aplicadas") ? pItem.Field<int>("Planillas_aplicadas") : 0;
+            Col.Tipo = pItem.Table.Columns.Contains("Tipo") ? pItem.Field<string>("Tipo") : "";
+            Col.Monto = pItem.Table.Columns.Contains("Monto") ? pItem.Field<decimal>("Monto") : 0;
+            Col.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : "";
+            Col.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
+            Col.NomCompleto = pItem.Table.Columns.Contains("NomCompleto") ? pItem.Field<string>("NomCompleto") : "";
+            return Col;
         }
     }
 }

@@ -235,11 +235,11 @@ namespace WELVAVEX.RH
 
         private TRegTipoAccionInformativa Record_Col(DataRow pItem)
         {
-            Cols = new TRegTipoAccionInformativa();
-            Cols.id = pItem.Field<Int32>("id");
-            Cols.nombre = pItem.Field<String>("nombre");
-            Cols.fecha_Actualizacion = pItem.Field<DateTime>("fecha_Actualizacion");
-            return Cols;
+            TRegTipoAccionInformativa Col = new TRegTipoAccionInformativa();
+            Col.id = pItem.Field<Int32>("id");
+            Col.nombre = pItem.Field<String>("nombre");
+            Col.fecha_Actualizacion = pItem.Field<DateTime>("fecha_Actualizacion");
+            return Col;
         }
 
     }

@@ -265,19 +265,19 @@ namespace WELVAVEX.RH
 
         private TRegTipoCxC Record_Col(DataRow pItem)
         {
-            Cols = new TRegTipoCxC();
-            Cols.id = pItem.Table.Columns.Contains("id") ? pItem.Field<Int32>("id") : 0;
-            Cols.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<Int32>("Empresa") : 0;
-            Cols.Nombre = pItem.Table.Columns.Contains("Nombre") ? pItem.Field<String>("Nombre") : "";
-            Cols.CtaContable = pItem.Table.Columns.Contains("CtaContable") ? pItem.Field<Int32>("CtaContable") : 0;
-            Cols.Centro_Costo = pItem.Table.Columns.Contains("Centro_Costo") ? pItem.Field<Int32>("Centro_Costo") : 0;
-            Cols.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<String>("Usuario_Modifica") : "";
-            Cols.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : DateTime.Now;
-            Cols.Centro_Costo2 = pItem.Table.Columns.Contains("Centro_Costo2") ? pItem.Field<Int32>("Centro_Costo2") : 0;
-            Cols.Centro_Costo3 = pItem.Table.Columns.Contains("Centro_Costo3") ? pItem.Field<Int32>("Centro_Costo3") : 0;
-            Cols.Centro_Costo4 = pItem.Table.Columns.Contains("Centro_Costo4") ? pItem.Field<Int32>("Centro_Costo4") : 0;
-            Cols.Centro_Costo5 = pItem.Table.Columns.Contains("Centro_Costo5") ? pItem.Field<Int32>("Centro_Costo5") : 0;
-            return Cols;
+            TRegTipoCxC Col = new TRegTipoCxC();
+            Col.id = pItem.Table.Columns.Contains("id") ? pItem.Field<Int32>("id") : 0;
+            Col.Empresa = pItem.Table.Columns.Contains("Empresa") ? pItem.Field<Int32>("Empresa") : 0;
+            Col.Nombre = pItem.Table.Columns.Contains("Nombre") ? pItem.Field<String>("Nombre") : "";
+            Col.CtaContable = pItem.Table.Columns.Contains("CtaContable") ? pItem.Field<Int32>("CtaContable") : 0;
+            Col.Centro_Costo = pItem.Table.Columns.Contains("Centro_Costo") ? pItem.Field<Int32>("Centro_Costo") : 0;
+            Col.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<String>("Usuario_Modifica") : "";
+            Col.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : DateTime.Now;
+            Col.Centro_Costo2 = pItem.Table.Columns.Contains("Centro_Costo2") ? pItem.Field<Int32>("Centro_Costo2") : 0;
+            Col.Centro_Costo3 = pItem.Table.Columns.Contains("Centro_Costo3") ? pItem.Field<Int32>("Centro_Costo3") : 0;
+            Col.Centro_Costo4 = pItem.Table.Columns.Contains("Centro_Costo4") ? pItem.Field<Int32>("Centro_Costo4") : 0;
+            Col.Centro_Costo5 = pItem.Table.Columns.Contains("Centro_Costo5") ? pItem.Field<Int32>("Centro_Costo5") : 0;
+            return Col;
         }
 
         public int GetNext_Identity(int Empresa)

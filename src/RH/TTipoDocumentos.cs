@@ -294,11 +294,11 @@ namespace WELVAVEX.RH
 
         private TRegTipoDocumentos Record_Col(DataRow pItem)
         {
-            Cols = new TRegTipoDocumentos();
-            Cols.Id = pItem.Field<short>("Id");
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Descripcion = pItem.Field<string>("Descripcion");
-            return Cols;
+            TRegTipoDocumentos Col = new TRegTipoDocumentos();
+            Col.Id = pItem.Field<short>("Id");
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Descripcion = pItem.Field<string>("Descripcion");
+            return Col;
         }
 
 

@@ -307,16 +307,16 @@ namespace WELVAVEX.RH
 
         private TRegTipoIncapacidad Record_Col(DataRow pItem)
         {
-            Cols = new TRegTipoIncapacidad();
-            Cols.id = pItem.Field<int>("id");
-            Cols.Descripcion = pItem.Field<string>("Descripcion");
-            Cols.Tipo = pItem.Field<string>("Tipo");
-            Cols.TipoPago = pItem.Field<string>("TipoPago");
-            Cols.AcumCompleto = pItem.Field<bool>("AcumCompleto");
-            Cols.DiasPaga = pItem.Field<int>("DiasPaga");
-            Cols.PorcentajePaga = pItem.Field<decimal>("PorcentajePaga");
-            Cols.Tipo_CalculoDeduccion = pItem.Field<string>("Tipo_CalculoDeduccion");
-            return Cols;
+            TRegTipoIncapacidad Col = new TRegTipoIncapacidad();
+            Col.id = pItem.Field<int>("id");
+            Col.Descripcion = pItem.Field<string>("Descripcion");
+            Col.Tipo = pItem.Field<string>("Tipo");
+            Col.TipoPago = pItem.Field<string>("TipoPago");
+            Col.AcumCompleto = pItem.Field<bool>("AcumCompleto");
+            Col.DiasPaga = pItem.Field<int>("DiasPaga");
+            Col.PorcentajePaga = pItem.Field<decimal>("PorcentajePaga");
+            Col.Tipo_CalculoDeduccion = pItem.Field<string>("Tipo_CalculoDeduccion");
+            return Col;
         }
 
         #endregion

@@ -234,21 +234,21 @@ namespace WELVAVEX.RH
             Cols = Record_Col(_Data.Tables[0].Rows[0]);
         }
         WELVAVEX.AccesoTablas.TRegTraslado Record_Col(DataRow pItem) {
-            Cols = new WELVAVEX.AccesoTablas.TRegTraslado();
-            Cols.Empresa = pItem.Field<int>("Empresa");
-            Cols.Empleado = pItem.Field<int>("Empleado");
-            Cols.Numero = pItem.Field<int>("Numero");
-            Cols.AreaOrigen = pItem.Field<int>("AreaOrigen");
-            Cols.DeptoOrigen = pItem.Field<int>("DeptoOrigen");
-            Cols.SeccionOrigen = pItem.Field<int>("SeccionOrigen");
-            Cols.OficinaOrigen = pItem.Field<int>("OficinaOrigen");
-            Cols.AreaDestino = pItem.Field<int>("AreaDestino");
-            Cols.DeptoDestino = pItem.Field<int>("DeptoDestino");
-            Cols.SeccionDestino = pItem.Field<int>("SeccionDestino");
-            Cols.OficinaDestino = pItem.Field<int>("OficinaDestino");
-            Cols.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : "";
-            Cols.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
-            return Cols;
+            WELVAVEX.AccesoTablas.TRegTraslado Col = new WELVAVEX.AccesoTablas.TRegTraslado();
+            Col.Empresa = pItem.Field<int>("Empresa");
+            Col.Empleado = pItem.Field<int>("Empleado");
+            Col.Numero = pItem.Field<int>("Numero");
+            Col.AreaOrigen = pItem.Field<int>("AreaOrigen");
+            Col.DeptoOrigen = pItem.Field<int>("DeptoOrigen");
+            Col.SeccionOrigen = pItem.Field<int>("SeccionOrigen");
+            Col.OficinaOrigen = pItem.Field<int>("OficinaOrigen");
+            Col.AreaDestino = pItem.Field<int>("AreaDestino");
+            Col.DeptoDestino = pItem.Field<int>("DeptoDestino");
+            Col.SeccionDestino = pItem.Field<int>("SeccionDestino");
+            Col.OficinaDestino = pItem.Field<int>("OficinaDestino");
+            Col.Usuario_Modifica = pItem.Table.Columns.Contains("Usuario_Modifica") ? pItem.Field<string>("Usuario_Modifica") : "";
+            Col.Usuario_Fecha_Actualiza = pItem.Table.Columns.Contains("Usuario_Fecha_Actualiza") ? pItem.Field<DateTime>("Usuario_Fecha_Actualiza") : new DateTime(1900, 1, 1);
+            return Col;
         }
     }
 }

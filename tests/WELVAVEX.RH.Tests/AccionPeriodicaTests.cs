@@ -39,7 +39,9 @@ namespace WELVAVEX.RH.Tests
 
             m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = Primero, Estado = "P", Usuario_Modifica = "luis" };
             Assert.True(m.ActualizarEstado(), m.MsgError);
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 124, Empleado = 1, Numero = "", Tipo = "VA" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(new[] { (Primero, "P"), (Primero + 1, "N") }, m.ColsList.Select(e => (e.Numero, e.Estado)));
 
             m.Cols = new TRegAccionPeriodicoEncabezado { Empresa = 124, Empleado = 1, Numero = 0, TipoAccion = "VA", Desde = new DateTime(2026, 4, 5), Hasta = new DateTime(2026, 4, 20) };
@@ -105,7 +107,9 @@ namespace WELVAVEX.RH.Tests
             Assert.Equal((1, "P"), (m.ColsList.Single().Empleado, m.ColsList.Single().Estado));
 
             m.Cols = Linea(126, 1, 97, 1);
+            var Actual = m.Cols;
             Assert.True(m.ListarDias(), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
 
             m.Cols = new TRegAccionPeriodicoDetalle { Empresa = 126, Empleado = 1, Numero = 97, Estado = "N", EstadoAct = "A", Usuario_Modifica = "luis" };

@@ -24,7 +24,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey());
             Assert.Equal(1250m, m.Cols.SalarioActual);
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Numero = "" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empleado = 2 }), m.MsgError);
             Assert.Equal(12, m.ColsList.Single().Numero);
@@ -49,7 +51,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((8, "luis", DateTime.Today), (m.Cols.PuestoActual, m.Cols.Usuario_Modifica, m.Cols.Usuario_Fecha_Actualiza.Date));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 108 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 108, Empleado = 2 }), m.MsgError);
             Assert.Equal(14, m.ColsList.Single().Numero);
@@ -73,7 +77,9 @@ namespace WELVAVEX.RH.Tests
             m.Cols.OficinaDestino = 9;
             Assert.True(m.Modificar(), m.MsgError);
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 109, Empleado = 1, Numero = "" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 109, Empleado = 1, Numero = "16" }), m.MsgError);
             Assert.Equal(9, m.ColsList.Single().OficinaDestino);
@@ -95,7 +101,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((1000m, 1100m, "P", DateTime.Today), (m.Cols.SalarioAnterior, m.Cols.SalarioActual, m.Cols.Tipo, m.Cols.Usuario_Fecha_Actualiza.Date));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empleado = 1, Id = 22 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(22, m.ColsList.Single().Numero);
 
             int Primero = m.Next_Identity();
@@ -122,7 +130,9 @@ namespace WELVAVEX.RH.Tests
 
             m.Cols = Linea(31, 11);
             Assert.True(m.Eliminar(), m.MsgError);
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 111, Id = 31 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(10, m.ColsList.Single().IngresoDeduccion);
 
             m.Cols = Linea(31, 0);
@@ -170,7 +180,9 @@ namespace WELVAVEX.RH.Tests
             TRegCargaAumentoExcel Aplicado = Leer(1);
             Assert.Equal(("Aplicado", "eva", true), (Aplicado.EstadoDesc, Aplicado.Usuario_aplica, Aplicado.Fecha_Aplica.HasValue));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 112 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.True(m.Listar(new ParamFilter { Empresa = 112 }), m.MsgError);
             Assert.Equal(2, m.ColsList.Count);
             m.Cols = new TRegCargaAumentoExcel { Empresa = 112, Id = 2 };
@@ -192,8 +204,10 @@ namespace WELVAVEX.RH.Tests
                 m.ColsDetalle = new TRegCargaAumentoExcelDetalle { Empresa = 114, Id = 1, Empleado = Empleado, Nombre = "Ana Mora", Cedula = "1-111", SalarioActual = 1000m, MontoAplicaSug = 50m, MontoAplica = 50m, Moneda_Salario = 1, Salario_Base_Extranjera = 0m, Usuario_Modifica = "ana" };
                 Assert.True(m.GuardarDetalle(), m.MsgError);
             }
+            var Actual = m.ColsDetalle;
             Assert.True(m.ListarDetalle(new ParamFilter { Empresa = 114, Id = 1 }), m.MsgError);
             Assert.Equal(2, m.ColsListDetalle.Count);
+            Assert.Same(Actual, m.ColsDetalle);
             m.ColsDetalle = new TRegCargaAumentoExcelDetalle { Empresa = 114, Id = 1, Empleado = 1, AccionGenerada = 77, MontoAplica = 60m };
             Assert.True(m.ActualizarArchivoDetalle(), m.MsgError);
             Assert.True(m.ActualizarArchivoDetalleMontoAplica(), m.MsgError);
@@ -220,7 +234,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal(("S", new DateTime(2026, 3, 31), 10m, new DateTime(2026, 4, 10)), (m.Cols.Tipo, m.Cols.Fecha, m.Cols.DiasAplicar, m.Cols.Hasta));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 115, Numero = "", Tipo = "S" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(41, m.ColsList.Single().Numero);
 
             Assert.True(m.ConsultarDatosCese(new ParamFilter { Empresa = 115, Numero = "", Descripcion = "P" }), m.MsgError);
@@ -247,7 +263,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((new DateTime(2026, 3, 1), 1, 10m), (m.Cols.Desde, m.Cols.Planillas_aplicadas, m.Cols.Monto));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 116, Numero = "", Tipo = "P" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(51, m.ColsList.Single().numero);
 
             Assert.True(m.ConsultarDetalleRecargoPorEstado(116, "P"), m.MsgError);
@@ -275,7 +293,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((3.5m, "Trámite"), (m.Cols.Horas, m.Cols.Motivo));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 117, Empleado = 1, Numero = "" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(4, m.ColsList.Count);
 
             Assert.True(m.ConsultarDetalleEmpleadoEstado(new ParamFilter { Empresa = 117, Numero = "", EstadoHoras = "N" }), m.MsgError);

@@ -62,7 +62,9 @@ namespace WELVAVEX.RH.Tests
             Bd.Encabezado(120, 1, 73, "PE", "CG", new DateTime(2026, 3, 11), new DateTime(2026, 3, 13));
 
             var m = new TPermisos(Bd.Conexion);
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 120, Numero = "", Fecha = Dia12 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(72, m.ColsList.Single().Numero);
             Assert.False(m.Listar(new ParamFilter { Empresa = 120, Fecha = new DateTime(2026, 3, 20) }));
 
@@ -112,7 +114,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((Tipo, 2m, "P", 20m), (m.Cols.Tipo, m.Cols.DiasAplicados, m.Cols.Estado, m.Cols.MontoPagoDia));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 122, Numero = "", intTipo = Tipo, Fecha = Dia12, EstadoHoras = "A" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(new[] { 82, 83 }, m.ColsList.Select(i => i.Numero).OrderBy(n => n));
             Assert.False(m.Listar(new ParamFilter { Empresa = 122, Fecha = new DateTime(2026, 3, 20) }));
 
@@ -155,7 +159,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((1m, "P"), (m.Cols.DiasSaldo, m.Cols.Estado));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 123, Numero = "", Fecha = Dia12, EstadoHoras = "A" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(new[] { 92, 93 }, m.ColsList.Select(s => s.Numero).OrderBy(n => n));
             Assert.False(m.Listar(new ParamFilter { Empresa = 123, Fecha = new DateTime(2026, 3, 20) }));
 

@@ -20,7 +20,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal("Licencia", m.Cols.Descripcion);
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 101 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
             m.Cols = new TRegTipoDocumentos { Empresa = 101, Id = 2, Descripcion = "Cédula de identidad", Usuario_Modifica = "luis" };
             Assert.True(m.Modificar(), m.MsgError);
@@ -42,7 +44,9 @@ namespace WELVAVEX.RH.Tests
             m.Cols = new TRegTipoIncapacidad { Tipo = "M", Descripcion = "Maternidad J2", TipoPago = "T", AcumCompleto = false, DiasPaga = 120, PorcentajePaga = 100m, Tipo_CalculoDeduccion = "N" };
             Assert.True(m.Guardar(), m.MsgError);
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Descripcion = "J2" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(new[] { "Enfermedad J2", "Maternidad J2" }, m.ColsList.Select(c => c.Descripcion));
             int Id = m.ColsList[1].id;
             Assert.Equal(m.ColsList[0].id + 1, Id);
@@ -72,7 +76,9 @@ namespace WELVAVEX.RH.Tests
             m.Cols = new TRegTipoCxC { Empresa = 103, Nombre = "Adelanto de salario", CtaContable = 4200, Centro_Costo = 7 };
             Assert.True(m.Guardar(), m.MsgError);
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 103 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(new[] { 2, 1 }, m.ColsList.Select(c => c.id));
             Assert.True(m.Listar(new ParamFilter { Empresa = 103, Nombre = "stamo" }), m.MsgError);
             Assert.Equal(4100, m.ColsList.Single().CtaContable);
@@ -96,7 +102,9 @@ namespace WELVAVEX.RH.Tests
             var m = new TTipoAccionInformativa(Bd.Conexion);
             m.Cols = new TRegTipoAccionInformativa { nombre = "Felicitación J4", Usuario_Modifica = "ana" };
             Assert.True(m.Guardar(), m.MsgError);
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Nombre = "Felicitación J4" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             TRegTipoAccionInformativa Leido = m.ColsList.Single();
             Assert.True(Leido.id > 0);
             Assert.Equal(DateTime.Today, Leido.fecha_Actualizacion.Date);

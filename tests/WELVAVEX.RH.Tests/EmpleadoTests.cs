@@ -20,7 +20,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal(("Mateo", new DateTime(2015, 4, 2)), (m.Cols.Nombre, m.Cols.Fec_Nacimiento));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 105, Empleado = 1 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(new[] { ("Mateo", 2), ("Sofía", 1) }, m.ColsList.Select(c => (c.Nombre, c.Linea)));
 
             m.Cols = new TRegHijos { Empresa = 105, Empleado = 1, Linea = 1 };
@@ -65,11 +67,13 @@ namespace WELVAVEX.RH.Tests
                 m.Listar(pParam);
                 return m.ColsList.Select(c => c.Nombre).ToArray();
             }
+            var Actual = m.Cols;
             Assert.Equal(new[] { "Título técnico", "Título universitario" }, Listar(new ParamFilter { Empresa = 106, TipoDoc = 1 }));
             Assert.Equal(new[] { "Título universitario" }, Listar(new ParamFilter { Empresa = 106, SoloActivos = true }));
             Assert.Equal(new[] { "Título técnico" }, Listar(new ParamFilter { Empresa = 106, EstadoDoc = "A" }));
             Assert.Equal(new[] { "Título técnico" }, Listar(new ParamFilter { Empresa = 106, Nombre = "técnico" }));
             Assert.Equal(new[] { "Título técnico" }, Listar(new ParamFilter { Empresa = 106, Empleado = 2 }));
+            Assert.Same(Actual, m.Cols);
         }
     }
 }

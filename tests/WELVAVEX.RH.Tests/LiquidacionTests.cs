@@ -36,7 +36,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((5500m, (short)15, 4.5m, "Renuncia", new DateTime(2020, 1, 6)), (m.Cols.MontoLiq, m.Cols.DiasBono14, m.Cols.DiasVacaciones, m.Cols.Motivo, m.Cols.Fecha_Ingreso));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 127 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 127, Empleado = 2 }), m.MsgError);
             Assert.Equal(5400.75m, m.ColsList.Single().MontoLiq);
@@ -62,7 +64,9 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.ListKey());
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 128, Empleado = 1 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 128, Empleado = 1, intTipo = 3 }), m.MsgError);
             Assert.Equal(300m, m.ColsList.Single().Monto);
@@ -86,7 +90,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal(80m, m.Cols.Monto);
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 129, Empleado = 1 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 129, Empleado = 1, Tipo = "D" }), m.MsgError);
             Assert.Equal(20, m.ColsList.Single().IngresoDeduccion);
@@ -112,7 +118,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((1050m, 28m), (m.Cols.SalarioMes, m.Cols.DiasLaborados));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 130, Empleado = 1 }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal(2, m.ColsList.Count);
             Assert.True(m.Listar(new ParamFilter { Empresa = 130, Empleado = 1, Mes = 1, Anno = 2026 }), m.MsgError);
             Assert.Equal(33.33m, m.ColsList.Single().SalarioDiario);
@@ -135,7 +143,9 @@ namespace WELVAVEX.RH.Tests
             Assert.True(m.ListKey(), m.MsgError);
             Assert.Equal((7, "Luis Mora", 5400.75m, (short)90), (m.Cols.AsientoConta, m.Cols.Beneficiario_Preaviso, m.Cols.MontoLiq, m.Cols.DiasAguinaldo));
 
+            var Actual = m.Cols;
             Assert.True(m.Listar(new ParamFilter { Empresa = 131, Numero = "2" }), m.MsgError);
+            Assert.Same(Actual, m.Cols);
             Assert.Equal((131, 2), (m.ColsList.Single().Empresa, m.ColsList.Single().Numero));
             Assert.True(m.Listar(new ParamFilter { Empresa = 131, Empleado = 1, Numero = "" }), m.MsgError);
             Assert.Equal(new[] { 1, 2 }, m.ColsList.Select(l => l.Numero).OrderBy(n => n));
