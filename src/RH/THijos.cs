@@ -114,7 +114,9 @@ namespace WELVAVEX.RH
 
                 _SQL.Into("Empresa", new TValue(Cols.Empresa));
                 _SQL.Into("Empleado", new TValue(Cols.Empleado));
-                _SQL.Into("Linea", new TValue(GetNext_Identity(Cols.Empresa, Cols.Empleado)));
+                int Linea = GetNext_Identity(Cols.Empresa, Cols.Empleado);
+                if (Linea == -1) return false;
+                _SQL.Into("Linea", new TValue(Linea));
 
                 _SQL.Into("Nombre", new TValue(Cols.Nombre));
                 _SQL.Into("Fec_Nacimiento", new TValue(Cols.Fec_Nacimiento));

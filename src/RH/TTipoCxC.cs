@@ -153,7 +153,9 @@ namespace WELVAVEX.RH
                 Query.Table = "RH_TipoCxc";
 
                 
-                    Query.Into("id", new TValue(this.GetNext_Identity(Cols.Empresa)));                
+                    int id = this.GetNext_Identity(Cols.Empresa);
+                    if (id == -1) return false;
+                    Query.Into("id", new TValue(id));                
                 
 
                 Query.Into("Empresa", new TValue(Cols.Empresa));

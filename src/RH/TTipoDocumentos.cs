@@ -177,7 +177,9 @@ namespace WELVAVEX.RH
                 };
 
                 oMaster.Into(nameof(Cols.Empresa), new TValue(Cols.Empresa));
-                oMaster.Into(nameof(Cols.Id), new TValue(GetNext_Identity(Cols.Empresa)));
+                short Id = GetNext_Identity(Cols.Empresa);
+                if (Id == -1) return false;
+                oMaster.Into(nameof(Cols.Id), new TValue(Id));
                 oMaster.Into(nameof(Cols.Descripcion), new TValue(Cols.Descripcion));
 
                 oMaster.Into(nameof(Cols.Usuario_Modifica), new TValue(Cols.Usuario_Modifica));

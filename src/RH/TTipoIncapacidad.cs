@@ -183,7 +183,9 @@ namespace WELVAVEX.RH
                     Table = "RH_TipoIncapacidad"
                 };
 
-                oMaster.Into(nameof(Cols.id), new TValue(GetNext_Identity("RH_TipoIncapacidad", nameof(Cols.id))));
+                int id = GetNext_Identity("RH_TipoIncapacidad", nameof(Cols.id));
+                if (id == -1) return false;
+                oMaster.Into(nameof(Cols.id), new TValue(id));
                 oMaster.Into(nameof(Cols.Tipo), new TValue(Cols.Tipo));
                 oMaster.Into(nameof(Cols.Descripcion), new TValue(Cols.Descripcion));                
                 oMaster.Into(nameof(Cols.TipoPago), new TValue(Cols.TipoPago));
