@@ -91,7 +91,7 @@ namespace WELVAVEX.RH
                 {
                     _Query.Where(new TField("IngresoDeduccion"), OperadoresFiltros.Igual, new TValue(Cols.IngresoDeduccion));
                 }
-                if (Cols.Tipo.Trim().Length > 0)
+                if (Cols.Tipo != null && Cols.Tipo.Trim().Length > 0)
                 {
                     _Query.Where(new TField("Tipo"), OperadoresFiltros.Igual, new TValue(Cols.Tipo));
                 }

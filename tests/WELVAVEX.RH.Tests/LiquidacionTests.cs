@@ -99,7 +99,7 @@ namespace WELVAVEX.RH.Tests
 
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.ListKey());
-            m.Cols = new TRegPreLiquidacionSalario { Empresa = 129, Empleado = 1, Tipo = "" };
+            m.Cols = new TRegPreLiquidacionSalario { Empresa = 129, Empleado = 1 };
             Assert.True(m.Eliminar(), m.MsgError);
             Assert.False(m.Listar(new ParamFilter { Empresa = 129, Empleado = 1 }));
         }
