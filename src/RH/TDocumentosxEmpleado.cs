@@ -217,7 +217,7 @@ namespace WELVAVEX.RH
                 _SQL.Where(new TField("A", "Empresa"), OperadoresFiltros.Igual, new TValue(Cols.Empresa));
                 _SQL.Where(new TField("A", "Empleado"), OperadoresFiltros.Igual, new TValue(Cols.Empleado));
                 _SQL.Where(new TField("A", "TipoDocumento_id"), OperadoresFiltros.Igual, new TValue(Cols.IdTipoDocumento));
-                _SQL.Where(new TField("A", "Documento_Nombre"), OperadoresFiltros.Like, new TConjunto(Cols.Nombre));
+                _SQL.Where(new TField("A", "Documento_Nombre"), OperadoresFiltros.Igual, new TValue(Cols.Nombre));
 
                 if (_SQL.Open())
                 {

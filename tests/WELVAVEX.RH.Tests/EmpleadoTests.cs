@@ -74,6 +74,12 @@ namespace WELVAVEX.RH.Tests
             Assert.Equal(new[] { "Título técnico" }, Listar(new ParamFilter { Empresa = 106, Nombre = "técnico" }));
             Assert.Equal(new[] { "Título técnico" }, Listar(new ParamFilter { Empresa = 106, Empleado = 2 }));
             Assert.Same(Actual, m.Cols);
+
+            m.Cols = new TRegDocumentosxEmpleado { Empresa = 106, Empleado = 1, IdTipoDocumento = 1, Nombre = "Copia del título universitario", FechaObtencion = new DateTime(2020, 6, 1), Usuario_Crea = "ana" };
+            Assert.True(m.Guardar(), m.MsgError);
+            m.Cols = new TRegDocumentosxEmpleado { Empresa = 106, Empleado = 1, IdTipoDocumento = 1, Nombre = "Título universitario" };
+            Assert.True(m.ListKey(), m.MsgError);
+            Assert.Equal(("Título universitario", "N"), (m.Cols.Nombre, m.Cols.Estado));
         }
     }
 }
